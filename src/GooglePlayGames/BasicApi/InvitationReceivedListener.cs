@@ -1,0 +1,9 @@
+using GooglePlayGames.BasicApi.Multiplayer;
+
+namespace GooglePlayGames.BasicApi
+{
+	/// <summary>
+	/// Gets the invitation and a flag saying whether it should be auto-accepted.
+	/// </summary>
+	public delegate void InvitationReceivedDelegate(Invitation invitation, bool shouldAutoAccept);
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+
+public class RoboDesignMaster : MonoBehaviour
+{
+    static bool isInstance = false;
+
+    Sprite roboSprites;
+
+    private void Awake()
+    {
+        if (!isInstance)
+        {
+            DontDestroyOnLoad(gameObject);
+            isInstance = true;
+        }
+        else
+        {
+            Destroy(gameObject);
+            return;
+        }
+
+        // The default here is 0 while RoboShop reads the same key with default 1.
+        SetRoboSprites(PlayerPrefs.GetInt("RoboDesign", 0));
+    }
+
+    /*---------------------------------------------------------------------*/
+    //PUBLIC FUNCTIONS
+
+    public void SetRoboSprites(int itemId)
+    {
+        // The id is padded to two digits: id 3 loads "Player/player_03"; ids of 100 or more stay
+        // unpadded.
+        roboSprites = Resources.Load<Sprite>("Player/player_" + itemId.ToString().PadLeft(2, char.Parse("0")));
+    }
+
+    public Sprite GetRoboSprites()
+    {
+        return roboSprites;
+    }
+}
