@@ -52,8 +52,10 @@ public class CoinMaster : MonoBehaviour
 	public bool UseCoin (int count)
 	{
 
-		AddCoin(count); //for debug
-		return true; //for debug
+		if (!CheckUse (count))
+			return false;
+		AddCoin (-count);
+		return true;
 
 	}
 

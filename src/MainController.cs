@@ -34,6 +34,7 @@ public class MainController : MonoBehaviour
  
 	void Start ()
 	{
+		rc.refreshEvent = LoadTitle;
 	}
 	
 	void Update ()
