@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Security;
 
 /// <summary>
 /// Persistent singleton. The coin balance lives in PlayerPrefs.

@@ -45,7 +45,7 @@ public class JumpEnemyController : MonoBehaviour
         }
     }
 
-    public void StopAction(bool stop)
+    public void StopAction(bool stop = false)
     {
         this.stopAction = stop;
         if (stop)

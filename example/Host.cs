@@ -1,0 +1,199 @@
+// The host's part: starts the engine stand-in on the registered scenes, runs frames and passes the
+// player's input, one typed command at a time, and prints what the screen shows. No game logic.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Example
+{
+    public class Options
+    {
+        public RuntimePlatform Platform = RuntimePlatform.Android;
+        public SystemLanguage Language = SystemLanguage.English;
+        public int Width = 1080;
+        public int Height = 1920;
+        public bool Vibration = true;
+        public int Seed = 1;
+        public string DataPath = "save";
+        public string Price = "$0.99";
+    }
+
+    public static class Host
+    {
+        public const float FrameLength = 1f / 60f;
+
+        /// <summary>A fresh start of the game, as launching the app does: scene 0, which loads "main".</summary>
+        public static void Start(Options o)
+        {
+            Engine.Reset();
+            ResetStatics(typeof(GameMaster).Assembly);
+            Application.platform = o.Platform;
+            Application.systemLanguage = o.Language;
+            Application.persistentDataPath = Path.GetFullPath(o.DataPath);
+            Screen.width = o.Width;
+            Screen.height = o.Height;
+            SystemInfo.supportsVibration = o.Vibration;
+            UnityEngine.Random.InitState(o.Seed);
+            UnityEngine.Purchasing.UnityPurchasing.Price = o.Price;
+            Prefabs.Register();
+            Scenes.Register();
+            SceneManager.LoadScene(0);
+            Engine.Run(0.1f, FrameLength);
+        }
+
+        static Dictionary<FieldInfo, object> initialStatics;
+
+        /// <summary>The engine starts each run with the scripts' static fields at their initial values.</summary>
+        static void ResetStatics(Assembly game)
+        {
+            if (initialStatics == null)
+            {
+                initialStatics = new Dictionary<FieldInfo, object>();
+                foreach (Type t in game.GetTypes().Where(t => !t.IsGenericTypeDefinition && !t.Name.StartsWith("<")))
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsLiteral && !f.IsInitOnly) initialStatics[f] = f.GetValue(null);
+            }
+            foreach (var pair in initialStatics) pair.Key.SetValue(null, pair.Value);
+        }
+
+        public static void Wait(float seconds) { Engine.Run(seconds, FrameLength); }
+
+        public static void Tap()
+        {
+            Input.SetMouseButton(0, true);
+            Engine.Frame(FrameLength);
+            Input.SetMouseButton(0, false);
+            Engine.Frame(FrameLength);
+        }
+
+        public static void Hold(float seconds)
+        {
+            Input.SetMouseButton(0, true);
+            Wait(seconds);
+            Input.SetMouseButton(0, false);
+            Engine.Frame(FrameLength);
+        }
+
+        public static void Key(KeyCode key)
+        {
+            Input.SetKey(key, true);
+            Engine.Frame(FrameLength);
+            Input.SetKey(key, false);
+            Engine.Frame(FrameLength);
+        }
+
+        public static void Pause(bool paused)
+        {
+            Engine.ApplicationPause(paused);
+            Engine.Frame(FrameLength);
+        }
+
+        /// <summary>An object by its path from a root ("Canvas/PanelTitle"), inactive ones too.</summary>
+        public static GameObject Find(string path)
+        {
+            string[] parts = path.Split(new[] { '/' }, 2);
+            foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects().Where(r => r.name == parts[0]))
+            {
+                if (parts.Length == 1) return root;
+                Transform t = root.transform.Find(parts[1]);
+                if (t != null) return t.gameObject;
+            }
+            return null;
+        }
+
+        /// <summary>A UI button's click: the named object's method (a component's, or SetActive) with its argument.</summary>
+        public static string Press(string path, string method, string arg = null)
+        {
+            GameObject go = Find(path);
+            if (go == null) return "no object " + path;
+            object target = go;
+            MethodInfo m = method == "SetActive" ? typeof(GameObject).GetMethod("SetActive") : null;
+            foreach (Component c in go.GetComponents<Component>())
+            {
+                if (m != null) break;
+                m = c.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == (arg == null ? 0 : 1))
+                    ?? c.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == 1 && x.GetParameters()[0].IsOptional);
+                target = c;
+            }
+            if (m == null) return "no method " + method + " on " + path;
+            object[] args = m.GetParameters().Length == 0 ? null : new[] { Argument(m.GetParameters()[0], arg) };
+            int errors = Engine.Errors.Count;
+            try { m.Invoke(target, args); }
+            catch (TargetInvocationException e) { Console.Error.WriteLine(e.InnerException); return "pressed " + path + " " + method + ": " + e.InnerException.Message; }
+            Engine.Frame(FrameLength);
+            return "pressed " + path + " " + method + (Engine.Errors.Count > errors ? " (the game threw, see above)" : "");
+        }
+
+        static object Argument(ParameterInfo p, string arg)
+        {
+            if (arg == null) return p.DefaultValue;
+            Type t = p.ParameterType;
+            if (t == typeof(GameObject)) return Find(arg);
+            if (t.IsEnum) return Enum.Parse(t, arg);
+            return Convert.ChangeType(arg, t, CultureInfo.InvariantCulture);
+        }
+
+        static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+
+        static string F(float v) { return v.ToString("0.00", CultureInfo.InvariantCulture); }
+
+        /// <summary>What the screen shows: game status, score, coins, stage, hero and target, panels and texts.</summary>
+        public static string Show()
+        {
+            var s = new StringBuilder();
+            var gm = UnityEngine.Object.FindObjectOfType<GameMaster>();
+            var cm = UnityEngine.Object.FindObjectOfType<CoinMaster>();
+            s.AppendLine("scene " + SceneManager.GetActiveScene().name + " | coins " + (cm ? cm.GetCoinCount().ToString() : "-"));
+            if (gm)
+            {
+                s.AppendLine("status " + gm.GetStatus() + " | score " + gm.scoreTxt.text + " | " + gm.stageNoText[0].text);
+                PlayerController pc = gm.pc;
+                var weapon = pc.GetComponentInChildren<WeaponController>();
+                Vector3 hero = pc.player.transform.position;
+                s.AppendLine("hero (" + F(hero.x) + ", " + F(hero.y) + ") facing " + pc.direct + " " + pc.status
+                    + (weapon ? ", weapon " + F(weapon.transform.localEulerAngles.z) + " deg" : ""));
+                EnemyController ec = gm.ec;
+                if (ec)
+                {
+                    Vector3 e = ec.player.transform.position;
+                    s.AppendLine("target " + ec.name + " (" + F(e.x) + ", " + F(e.y) + ") " + ec.status + (ec.isBoss ? " boss" : ""));
+                }
+            }
+            var bgm = UnityEngine.Object.FindObjectOfType<BgmController>();
+            AudioSource music = bgm ? bgm.GetComponent<AudioSource>() : null;
+            if (music && music.clip != null)
+                s.AppendLine("music " + music.clip.name + (music.isPlaying ? " playing" : " stopped") + (music.loop ? " loop" : "") + " pitch " + F(music.pitch));
+            var panels = UnityEngine.Object.FindObjectsOfType<Image>().Where(i => i.transform.childCount > 0).Select(i => PathOf(i.transform));
+            s.AppendLine("panels: " + string.Join(", ", panels));
+            foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>())
+                s.AppendLine("  " + PathOf(t.transform) + ": " + t.text.Replace("\n", "\\n"));
+            return s.ToString().TrimEnd();
+        }
+
+        /// <summary>Runs one typed command and answers what it printed.</summary>
+        public static string Execute(string line)
+        {
+            string[] w = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            if (w.Length == 0 || w[0].StartsWith("#")) return null;
+            switch (w[0])
+            {
+                case "wait": Wait(float.Parse(w[1], CultureInfo.InvariantCulture)); return null;
+                case "tap": Tap(); return null;
+                case "hold": Hold(float.Parse(w[1], CultureInfo.InvariantCulture)); return null;
+                case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); return null;
+                case "pause": Pause(true); return null;
+                case "resume": Pause(false); return null;
+                case "press": return w.Length < 3 ? "usage: press <object path> <Method> [arg]" : Press(w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null);
+                case "show": return Show();
+                default: return "unknown command " + w[0] + " (wait <s>, tap, hold <s>, key <KeyCode>, pause, resume, press <path> <Method> [arg], show)";
+            }
+        }
+    }
+}

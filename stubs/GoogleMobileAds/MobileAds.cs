@@ -1,0 +1,93 @@
+// Stand-in for the Google Mobile Ads Unity plug-in (GoogleMobileAds.Api): a plain stand-in, not the
+// real SDK. MobileAds, the ad request, sizes, positions and event args; loads answer on a later frame.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+namespace GoogleMobileAds.Api
+{
+    public static class MobileAds
+    {
+        internal static readonly List<BannerView> banners = new List<BannerView>();
+
+        /// <summary>Test hook: while set, every ad load reports failed instead of loaded.</summary>
+        public static bool FailLoads;
+
+        /// <summary>Read-out: the app id given to Initialize (null before).</summary>
+        public static string AppId { get; private set; }
+
+        /// <summary>Read-out: how many interstitials have been shown.</summary>
+        public static int ShownInterstitials { get; internal set; }
+
+        /// <summary>Read-out: how many rewarded videos have been shown.</summary>
+        public static int ShownRewardedVideos { get; internal set; }
+
+        /// <summary>Read-out: how many banners are on screen now (loaded, not hidden, not destroyed).</summary>
+        public static int ShowingBanners { get { return banners.Count(b => b.IsShowing); } }
+
+        public static void Initialize(string appId)
+        {
+            AppId = appId;
+        }
+
+        /// <summary>Answers a load on a later frame: loaded, or failed without a unit id or while FailLoads is set.</summary>
+        internal static void Load(string unitId, Action loaded, Action<string> failed)
+        {
+            Engine.Later(() =>
+            {
+                if (string.IsNullOrEmpty(unitId)) failed("Invalid ad unit id");
+                else if (FailLoads) failed("No fill");
+                else loaded();
+            });
+        }
+
+        internal static void ResetStandIn()
+        {
+            FailLoads = false;
+            AppId = null;
+            ShownInterstitials = 0;
+            ShownRewardedVideos = 0;
+            banners.Clear();
+            RewardBasedVideoAd.instance = null;
+        }
+    }
+
+    public class AdRequest
+    {
+        AdRequest() { }
+
+        public class Builder
+        {
+            public AdRequest Build() { return new AdRequest(); }
+        }
+    }
+
+    public sealed class AdSize
+    {
+        public static readonly AdSize Banner = new AdSize("Banner");
+        public static readonly AdSize SmartBanner = new AdSize("SmartBanner");
+
+        readonly string sizeName;
+
+        AdSize(string sizeName) { this.sizeName = sizeName; }
+
+        public override string ToString() { return sizeName; }
+    }
+
+    public enum AdPosition
+    {
+        Top,
+        Bottom,
+    }
+
+    public class AdFailedToLoadEventArgs : EventArgs
+    {
+        public string Message { get; set; }
+    }
+
+    /// <summary>Only declared: the native ad loader that names it is not used by the game.</summary>
+    public class CustomNativeEventArgs : EventArgs
+    {
+    }
+}

@@ -1,0 +1,55 @@
+// Stand-in for the Google Mobile Ads Unity plug-in's RewardBasedVideoAd (GoogleMobileAds.Api): a plain
+// stand-in, not the real SDK. One shared instance; a shown video rewards on a later frame, closes on the next.
+using System;
+
+namespace GoogleMobileAds.Api
+{
+    public class RewardBasedVideoAd
+    {
+        internal static RewardBasedVideoAd instance;
+
+        bool loaded;
+
+        public event EventHandler<EventArgs> OnAdLoaded;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<EventArgs> OnAdRewarded;
+        public event EventHandler<EventArgs> OnAdClosed;
+
+        RewardBasedVideoAd() { }
+
+        public static RewardBasedVideoAd Instance
+        {
+            get { return instance ?? (instance = new RewardBasedVideoAd()); }
+        }
+
+        public void LoadAd(AdRequest request, string unitId)
+        {
+            MobileAds.Load(unitId, () =>
+            {
+                loaded = true;
+                if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
+            }, message =>
+            {
+                if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = message });
+            });
+        }
+
+        public bool IsLoaded() { return loaded; }
+
+        /// <summary>Plays a loaded video: rewarded on the next frame, closed on the frame after. Not loaded: nothing happens.</summary>
+        public void Show()
+        {
+            if (!loaded) return;
+            loaded = false;
+            MobileAds.ShownRewardedVideos++;
+            UnityEngine.Engine.Later(() =>
+            {
+                if (OnAdRewarded != null) OnAdRewarded(this, EventArgs.Empty);
+                UnityEngine.Engine.Later(() =>
+                {
+                    if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
+                });
+            });
+        }
+    }
+}
