@@ -140,6 +140,15 @@ namespace Example
             return Convert.ChangeType(arg, t, CultureInfo.InvariantCulture);
         }
 
+        /// <summary>The swing angle that points the muzzle, where it is now, at the upper half of the target's body.</summary>
+        public static float AimAngle(WeaponController weapon, EnemyController target)
+        {
+            Vector2 from = weapon.injectionPoint.position;
+            Bounds body = target.player.GetComponent<BoxCollider2D>().bounds;
+            Vector2 to = body.center + new Vector3(0, body.extents.y / 2);
+            return Mathf.Atan2(to.y - from.y, Mathf.Abs(to.x - from.x)) * Mathf.Rad2Deg;
+        }
+
         static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 
         static string F(float v) { return v.ToString("0.00", CultureInfo.InvariantCulture); }
@@ -150,7 +159,9 @@ namespace Example
             var s = new StringBuilder();
             var gm = UnityEngine.Object.FindObjectOfType<GameMaster>();
             var cm = UnityEngine.Object.FindObjectOfType<CoinMaster>();
-            s.AppendLine("scene " + SceneManager.GetActiveScene().name + " | coins " + (cm ? cm.GetCoinCount().ToString() : "-"));
+            Camera cam = Camera.main;
+            s.AppendLine("scene " + SceneManager.GetActiveScene().name + " | coins " + (cm ? cm.GetCoinCount().ToString() : "-")
+                + (cam ? " | camera (" + F(cam.transform.position.x) + ", " + F(cam.transform.position.y) + ") size " + F(cam.orthographicSize) : ""));
             if (gm)
             {
                 s.AppendLine("status " + gm.GetStatus() + " | score " + gm.scoreTxt.text + " | " + gm.stageNoText[0].text);
@@ -163,7 +174,8 @@ namespace Example
                 if (ec)
                 {
                     Vector3 e = ec.player.transform.position;
-                    s.AppendLine("target " + ec.name + " (" + F(e.x) + ", " + F(e.y) + ") " + ec.status + (ec.isBoss ? " boss" : ""));
+                    s.AppendLine("target " + ec.name + " (" + F(e.x) + ", " + F(e.y) + ") " + ec.status + (ec.isBoss ? " boss" : "")
+                        + (weapon ? ", seen at " + F(AimAngle(weapon, ec)) + " deg from the muzzle" : ""));
                 }
             }
             var bgm = UnityEngine.Object.FindObjectOfType<BgmController>();

@@ -117,7 +117,7 @@ namespace Example
                 bc.effectObj = hit;
                 bc.damageCanvas = damage;
                 go.AddComponent<Rigidbody2D>().gravityScale = 0f;
-                Box(go, 0.3f, 0.3f, false);
+                Box(go, 0.12f, 0.12f, false);
                 return go;
             });
             var scope = new Sprite("scope", new Vector2(1f, 0.04f), new Vector2(0f, 0.5f));
@@ -142,17 +142,17 @@ namespace Example
             for (int i = 1; i <= 9; i++)
             {
                 bool jumps = i > 3;
-                Prefab("Enemy/Enemy_" + i.ToString("00"), () => Fighter("Enemy_" + i.ToString("00"), firstWeapon, 0.5f, 0.6f, jumps));
+                Prefab("Enemy/Enemy_" + i.ToString("00"), () => Fighter("Enemy_" + i.ToString("00"), firstWeapon, 0.4f, 0.22f, jumps));
             }
             for (int i = 1; i <= Bosses; i++)
-                Prefab("Boss/Boss_" + i.ToString("00"), () => Fighter("Boss_" + i.ToString("00"), firstWeapon, 0.8f, 1f, false));
+                Prefab("Boss/Boss_" + i.ToString("00"), () => Fighter("Boss_" + i.ToString("00"), firstWeapon, 0.6f, 0.5f, false));
 
             Prefab("Treasure", () =>
             {
                 GameObject go = Obj("Treasure");
                 go.AddComponent<TreasureController>();
                 go.AddComponent<SpriteRenderer>();
-                Box(go, 1f, 1f, true);
+                Box(go, 1f, 2f, true);
                 return go;
             });
             for (int k = 0; k < Accessories; k++)
@@ -187,7 +187,7 @@ namespace Example
             body.AddComponent<SpriteRenderer>();
             ec.player = body;
             ec.weaponObj = weapon;
-            ec.gunPos = Obj("GunPos", body.transform, 0.1f, height * 0.55f).transform;
+            ec.gunPos = Obj("GunPos", body.transform, 0.1f, height * 0.6f).transform;
             return go;
         }
     }

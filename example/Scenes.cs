@@ -136,9 +136,9 @@ namespace Example
             GameObject body = Obj("Body", hero.transform, -1.2f, 0);
             body.tag = "Player";
             body.AddComponent<Rigidbody2D>().gravityScale = 0f;
-            Box(body, 0.5f, 0.6f, true, 0.3f);
+            Box(body, 0.4f, 0.35f, true, 0.175f);
             body.AddComponent<PlayerCollision>().pc = pc;
-            GameObject animPlayer = Obj("AnimPlayer", body.transform, 0.05f, 0.35f);
+            GameObject animPlayer = Obj("AnimPlayer", body.transform, 0.05f, 0.3f);
             pc.player = body;
             Wire(pc, "smi", body.AddComponent<SpriteMeshInstance>());
             Wire(pc, "animPlayer", animPlayer);

@@ -1,4 +1,5 @@
-// Test helpers: a fresh start of the game through the example's host, with its own save folder.
+// Test helpers: a fresh start of the game through the example's host, with its own save folder, and
+// a player's taps aimed at the target.
 using System;
 using System.IO;
 using Example;
@@ -40,5 +41,49 @@ public static class Play
         }
     }
 
+    /// <summary>Until the scene was loaded again and its scripts have started.</summary>
+    public static void NextScene(GameMaster old)
+    {
+        Until(() => Gm != old, 10f, "the next scene");
+        Host.Wait(0.1f);
+    }
+
     public static void NoErrors() { Assert.Empty(Engine.Errors); }
+
+    public static WeaponController Weapon { get { return Gm.pc.GetComponentInChildren<WeaponController>(); } }
+
+    public static float Angle { get { return Weapon.transform.localEulerAngles.z; } }
+
+    /// <summary>Until the hero aims and its target stands still on its floor.</summary>
+    public static void WaitToAim()
+    {
+        Until(() => Gm.GetStatus() == GameMaster.GAME_STATUS.SHOOT_START && Gm.pc.status == PlayerController.PLAYER_STATUS.AIM
+            && (Gm.ec.status == PlayerController.PLAYER_STATUS.NONE || Gm.ec.status == PlayerController.PLAYER_STATUS.BACKSTEP), 15f, "aiming");
+    }
+
+    public static float AngleToTarget() { return Host.AimAngle(Weapon, Gm.ec); }
+
+    /// <summary>
+    /// Taps when the weapon points at the target: on the first upward swing (critical) while it lasts,
+    /// else on the way down.
+    /// </summary>
+    public static void Shoot(bool critical = true)
+    {
+        WaitToAim();
+        if (critical) Until(() => !Gm.pc.GetCritical() || Angle >= AngleToTarget() - 1f, 3f, "the first swing");
+        if (!critical || !Gm.pc.GetCritical())
+        {
+            Until(() => Angle > 44f, 3f, "top of the swing");
+            Until(() => Angle <= AngleToTarget() + 1f, 3f, "aim at the target");
+        }
+        Host.Tap();
+    }
+
+    /// <summary>Taps at the start of a swing, the weapon level with the hero's feet.</summary>
+    public static void Miss()
+    {
+        Until(() => Gm.GetStatus() == GameMaster.GAME_STATUS.SHOOT_START && Gm.pc.status == PlayerController.PLAYER_STATUS.AIM
+            && Angle < 2f, 15f, "a low weapon");
+        Host.Tap();
+    }
 }

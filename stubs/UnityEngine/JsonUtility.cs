@@ -26,7 +26,7 @@ namespace UnityEngine
         static IEnumerable<FieldInfo> Fields(Type t)
         {
             return t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .Where(f => (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null) && !f.IsNotSerialized);
+                .Where(f => (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null) && f.GetCustomAttribute<NonSerializedAttribute>() == null);
         }
 
         static JsonNode Write(object v)

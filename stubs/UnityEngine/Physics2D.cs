@@ -86,7 +86,7 @@ namespace UnityEngine
             }
 
             var live = Engine.Live<Collider2D>().Where(c => c.enabled).ToList();
-            var boxes = live.ToDictionary(c => c, Box);
+            var boxes = live.ToDictionary(c => c, c => c.bounds);
             var now = new HashSet<Tuple<Collider2D, Collider2D>>();
             for (int i = 0; i < live.Count; i++)
             {
@@ -95,7 +95,7 @@ namespace UnityEngine
                     Collider2D a = live[i], b = live[j];
                     Rigidbody2D ra = a.attachedRigidbody, rbb = b.attachedRigidbody;
                     if ((ra == null && rbb == null) || ra == rbb) continue;
-                    if (!boxes[a].Overlaps(boxes[b])) continue;
+                    if (!Touch(boxes[a], boxes[b], Moved(a) - Moved(b))) continue;
                     var pair = Tuple.Create(a, b);
                     now.Add(pair);
                     bool trigger = a.isTrigger || b.isTrigger;
@@ -108,16 +108,23 @@ namespace UnityEngine
             contacts.UnionWith(now);
         }
 
-        // A moving body is tested along the whole of this step's move, so a fast one cannot pass
-        // through a thin box.
-        static Bounds Box(Collider2D c)
+        static Vector2 Moved(Collider2D c)
         {
-            Bounds b = c.bounds;
             Rigidbody2D rb = c.GetComponent<Rigidbody2D>();
-            if (rb == null || rb.moved == Vector2.zero) return b;
-            Vector2 min = new Vector2(Math.Min(b.min.x, b.min.x - rb.moved.x), Math.Min(b.min.y, b.min.y - rb.moved.y));
-            Vector2 max = new Vector2(Math.Max(b.max.x, b.max.x - rb.moved.x), Math.Max(b.max.y, b.max.y - rb.moved.y));
-            return new Bounds((min + max) / 2f, max - min);
+            return rb == null ? Vector2.zero : rb.moved;
+        }
+
+        // A body that moved this step is tested along the whole move, in steps of at most 0.05, so a
+        // fast one cannot pass through a thin box.
+        static bool Touch(Bounds a, Bounds b, Vector2 moved)
+        {
+            int n = (int)Math.Ceiling(moved.magnitude / 0.05f);
+            for (int k = 0; k <= n; k++)
+            {
+                Vector3 back = (Vector3)(moved * (k / (float)Math.Max(n, 1)));
+                if (new Bounds(a.center - back, a.size).Overlaps(b)) return true;
+            }
+            return false;
         }
 
         static void Tell(Collider2D a, Collider2D b, string message)
