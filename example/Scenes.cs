@@ -21,12 +21,12 @@ namespace Example
             SceneManager.Register("main", BuildMain);
         }
 
-        static void Wire(object target, string field, object value)
+        internal static void Wire(object target, string field, object value)
         {
             target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
         }
 
-        static GameObject Panel(string name, Transform parent, bool active = true)
+        internal static GameObject Panel(string name, Transform parent, bool active = true)
         {
             GameObject go = Obj(name, parent);
             go.AddComponent<Image>();
@@ -34,9 +34,9 @@ namespace Example
             return go;
         }
 
-        static Image Gauge(string name, Transform parent) { return Obj(name, parent).AddComponent<Image>(); }
+        internal static Image Gauge(string name, Transform parent) { return Obj(name, parent).AddComponent<Image>(); }
 
-        static AudioSource Speaker(GameObject go, string clip = null)
+        internal static AudioSource Speaker(GameObject go, string clip = null)
         {
             var source = go.AddComponent<AudioSource>();
             if (clip != null) source.clip = new AudioClip(clip);
@@ -182,6 +182,8 @@ namespace Example
             gm.treasureTutrial = treasure;
 
             Obj("MainController").AddComponent<MainController>().rc = dialog;
+            ShopScene.Build(canvas);
+            MenuScene.Build(canvas, reward);
         }
     }
 }
