@@ -299,21 +299,26 @@ namespace UnityEngine
         internal static void DestroyNow(Object o)
         {
             if (o.destroyed) return;
+            // Lists are searched by reference: destroyed objects compare equal to each other.
             if (o is GameObject go)
             {
                 foreach (Transform c in go.transform.children.ToList()) DestroyNow(c.gameObject);
-                foreach (Component c in go.components) { c.destroyed = true; components.Remove(c); }
-                go.transform.parent?.children.Remove(go.transform);
-                go.destroyed = true;
-                objects.Remove(go);
+                foreach (Component c in go.components) Forget(components, c);
+                if (go.transform.parent != null) Forget(go.transform.parent.children, go.transform);
+                Forget(objects, go);
             }
             else if (o is Component c)
             {
-                c.destroyed = true;
-                c.gameObject.components.Remove(c);
-                components.Remove(c);
+                Forget(c.gameObject.components, c);
+                Forget(components, c);
             }
-            else o.destroyed = true;
+            o.destroyed = true;
+        }
+
+        internal static void Forget<T>(List<T> list, T item) where T : Object
+        {
+            item.destroyed = true;
+            list.RemoveAll(x => ReferenceEquals(x, item));
         }
 
         /// <summary>Destroys the scene's objects (all but those kept by DontDestroyOnLoad) and builds the next.</summary>

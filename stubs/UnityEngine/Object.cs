@@ -132,9 +132,9 @@ namespace UnityEngine
                 var rt = new RectTransform();
                 rt.go = this;
                 rt.TakeOver(xform);
-                components[components.IndexOf(xform)] = rt;
+                components[components.FindIndex(c => ReferenceEquals(c, xform))] = rt;
                 Engine.Register(rt);
-                xform.destroyed = true;
+                Engine.Forget(Engine.components, xform);
                 xform = rt;
                 return rt;
             }

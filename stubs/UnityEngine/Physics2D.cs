@@ -137,8 +137,9 @@ namespace UnityEngine
         {
             if (!Engine.Alive(to) || !Engine.Alive(other) || !to.enabled) return;
             object arg = message.StartsWith("OnCollision") ? (object)new Collision2D { collider = other } : other;
+            // As in the engine, disabled scripts get these messages too.
             foreach (MonoBehaviour mb in to.GetComponents<MonoBehaviour>())
-                if (mb.enabled && Engine.Alive(mb)) Engine.Send(mb, message, arg);
+                if (Engine.Alive(mb)) Engine.Send(mb, message, arg);
         }
     }
 }

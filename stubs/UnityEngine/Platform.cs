@@ -163,18 +163,13 @@ namespace UnityEngine
         public static int vSyncCount = 1;
     }
 
+    /// <summary>Writes the log to Player.log under persistentDataPath, as a player build does.</summary>
     public static class Debug
     {
-        /// <summary>Host: writes the log to standard error as well.</summary>
-        public static bool echo;
-        public static readonly List<string> logs = new List<string>();
-
         public static void Log(object message)
         {
-            string line = message == null ? "Null" : message.ToString();
-            if (logs.Count > 1000) logs.RemoveAt(0);
-            logs.Add(line);
-            if (echo) Console.Error.WriteLine(line);
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.AppendAllText(Path.Combine(Application.persistentDataPath, "Player.log"), (message ?? "Null") + Environment.NewLine);
         }
     }
 }

@@ -52,7 +52,7 @@ namespace UnityEngine
             localRotation = old.localRotation;
             localScale = old.localScale;
             parentTransform = old.parentTransform;
-            if (parentTransform != null) parentTransform.children[parentTransform.children.IndexOf(old)] = this;
+            if (parentTransform != null) parentTransform.children[parentTransform.children.FindIndex(c => ReferenceEquals(c, old))] = this;
             foreach (Transform c in old.children) { c.parentTransform = this; children.Add(c); }
             old.children.Clear();
         }
