@@ -137,7 +137,19 @@ namespace Example
             Type t = p.ParameterType;
             if (t == typeof(GameObject)) return Find(arg);
             if (t.IsEnum) return Enum.Parse(t, arg);
+            if (t == typeof(Item)) return UnityEngine.Object.FindObjectOfType<ItemMaster>().GetItem(int.Parse(arg));
             return Convert.ChangeType(arg, t, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>A finger dragging a scrolled list sideways: the named UI element moves by dx pixels.</summary>
+        public static string Drag(string path, float dx)
+        {
+            GameObject go = Find(path);
+            var rt = go == null ? null : go.transform as RectTransform;
+            if (rt == null) return "no UI element " + path;
+            rt.anchoredPosition += new Vector2(dx, 0);
+            Engine.Frame(FrameLength);
+            return null;
         }
 
         /// <summary>The swing angle that points the muzzle, where it is now, at the upper half of the target's body.</summary>
@@ -184,6 +196,8 @@ namespace Example
                 s.AppendLine("music " + music.clip.name + (music.isPlaying ? " playing" : " stopped") + (music.loop ? " loop" : "") + " pitch " + F(music.pitch));
             var panels = UnityEngine.Object.FindObjectsOfType<Image>().Where(i => i.transform.childCount > 0).Select(i => PathOf(i.transform));
             s.AppendLine("panels: " + string.Join(", ", panels));
+            var lit = UnityEngine.Object.FindObjectsOfType<Animator>().Where(a => a.GetComponent<Button>() != null).SelectMany(a => a.BoolsOn.Select(b => PathOf(a.transform) + " " + b));
+            if (lit.Any()) s.AppendLine("buttons animated: " + string.Join(", ", lit));
             foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>())
                 s.AppendLine("  " + PathOf(t.transform) + ": " + t.text.Replace("\n", "\\n"));
             return s.ToString().TrimEnd();
@@ -204,6 +218,7 @@ namespace Example
                 case "resume": Pause(false); return null;
                 case "press": return w.Length < 3 ? "usage: press <object path> <Method> [arg]" : Press(w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null);
                 case "show": return Show();
+                case "drag": return w.Length < 3 ? "usage: drag <object path> <dx>" : Drag(w[1], float.Parse(w[2], CultureInfo.InvariantCulture));
                 default: return "unknown command " + w[0] + " (wait <s>, tap, hold <s>, key <KeyCode>, pause, resume, press <path> <Method> [arg], show)";
             }
         }

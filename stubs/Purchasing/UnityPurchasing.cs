@@ -45,6 +45,7 @@ namespace UnityEngine.Purchasing
             /// <summary>Nothing was bought before, so nothing is restored: answers true on a later frame.</summary>
             public void RestoreTransactions(Action<bool> callback)
             {
+                Restores++;
                 Engine.Later(() => callback(true));
             }
 
@@ -69,6 +70,9 @@ namespace UnityEngine.Purchasing
 
         /// <summary>Read-out: the product ids of every purchase the game initiated, oldest first.</summary>
         public static readonly List<string> Initiated = new List<string>();
+
+        /// <summary>Read-out: how many times the game asked the store to restore its purchases.</summary>
+        public static int Restores;
 
         /// <summary>Read-out: the product ids whose purchase the game left pending (ProcessPurchase answered Pending).</summary>
         public static readonly List<string> Pending = new List<string>();
@@ -106,6 +110,7 @@ namespace UnityEngine.Purchasing
             store = null;
             transactions = 0;
             Price = string.Empty;
+            Restores = 0;
             Initiated.Clear();
             Pending.Clear();
         }

@@ -76,6 +76,9 @@ namespace UnityEngine
         public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) && v is float f ? f : 0f; }
         public void SetTrigger(string name) { parameters[name] = "trigger"; }
 
+        /// <summary>Host: the names of the bool parameters that are on.</summary>
+        public IEnumerable<string> BoolsOn { get { return parameters.Where(p => p.Value is bool b && b).Select(p => p.Key); } }
+
         /// <summary>Host: whether a trigger was set, clearing it.</summary>
         public bool TakeTrigger(string name) { return parameters.Remove(name); }
     }
