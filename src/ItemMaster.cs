@@ -22,7 +22,7 @@ public class ItemMaster : MonoBehaviour
         itemList.Add(new Item(3, Item.ITEM_TYPE.ROBO_DESIGN, Item.ITEM_EFFECT.NONE, "スナイパー", "Sniper",
             "照準が長い", "Longer scope", 20f, 0, 0, 0.1f, 0f, 2));
         itemList.Add(new Item(4, Item.ITEM_TYPE.ROBO_DESIGN, Item.ITEM_EFFECT.NONE, "エース", "Ace",
-            "照準が速くて長い", "Faster aim and longer scope", 10f, 0, 0, 0.15f, 0.15f, 3));
+            "照準が速くて長い", "Faster aim and longer scope", 10f, 0, 0, 0.2f, 0.2f, 3));
 
         // 武器デザイン: scopeLength is the scope's x scale, aimingSpeed the swing speed.
         itemList.Add(new Item(101, Item.ITEM_TYPE.WEAPON_DESIGN, Item.ITEM_EFFECT.NONE, "ハンドガン", "Handgun",

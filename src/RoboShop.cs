@@ -120,6 +120,6 @@ public class RoboShop : ShopMaster
             sign = "+";
         }
 
-        text.text = sign + val.ToString("0.##") + "%";
+        text.text = sign + val + "%";
     }
 }

@@ -101,7 +101,7 @@ public class ShopTests
 
         Scroll<RoboShop>(3);
         Assert.Same(buttons[3], Selected(shop));
-        Assert.Equal(("+15%", "+15%"), (shop.amingSpeed.text, shop.scopeLength.text));
+        Assert.Equal(("+20%", "+20%"), (shop.amingSpeed.text, shop.scopeLength.text));
         Assert.Equal("$0.99", shop.purchaseButton.GetComponent<ItemPurchase>().priceText.text);
         Assert.Equal(1, PlayerPrefs.GetInt(Const.prefRoboDesign, 1));
 
