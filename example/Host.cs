@@ -182,10 +182,17 @@ namespace Example
             AudioSource music = bgm ? bgm.GetComponent<AudioSource>() : null;
             if (music && music.clip != null)
                 s.AppendLine("music " + music.clip.name + (music.isPlaying ? " playing" : " stopped") + (music.loop ? " loop" : "") + " pitch " + F(music.pitch));
+            s.AppendLine("device: volume " + F(AudioListener.volume) + " | banners " + GoogleMobileAds.Api.MobileAds.ShowingBanners + " | interstitials shown " + GoogleMobileAds.Api.MobileAds.ShownInterstitials
+                + " | videos shown " + GoogleMobileAds.Api.MobileAds.ShownRewardedVideos + " | vibrations " + Handheld.vibrations + " | reminders " + string.Join("; ", UniLocalNotification.Scheduled.Select(r => r.delaySeconds + " s " + r.message))
+                + " | leaderboard " + string.Join(", ", Social.reported.Select(r => r.Key + " " + r.Value)));
+            foreach (AudioSource a in UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a != music && (a.isPlaying || a.oneShots.Count > 0)))
+                s.AppendLine("  " + PathOf(a.transform) + " sound " + (a.isPlaying ? a.clip.name + (a.loop ? " loop" : "") : a.oneShots.Last().name + " (one-shot " + a.oneShots.Count + ")") + " pan " + F(a.panStereo));
+            foreach (Slider slider in UnityEngine.Object.FindObjectsOfType<Slider>())
+                s.AppendLine("  " + PathOf(slider.transform) + " slider " + F(slider.value));
             var panels = UnityEngine.Object.FindObjectsOfType<Image>().Where(i => i.transform.childCount > 0).Select(i => PathOf(i.transform));
             s.AppendLine("panels: " + string.Join(", ", panels));
             foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>())
-                s.AppendLine("  " + PathOf(t.transform) + ": " + t.text.Replace("\n", "\\n"));
+                s.AppendLine("  " + PathOf(t.transform) + ": " + t.text.Replace("\n", "\\n") + (t.color != Color.white ? " (colour " + t.color + ")" : ""));
             return s.ToString().TrimEnd();
         }
 

@@ -29,9 +29,9 @@ public class DailyReward : MonoBehaviour
         // two map stages are cleared.
         if(GameMaster.carryOverScore == 0 && playCount > 0 && PlayerPrefs.GetInt("MapStageClear", 0) >= 2)
         {
-            // Packs the date into one comparable int; Month*100 + Day stays below 1000, so later
+            // Packs the date into one comparable int; Month*100 + Day stays below 10000, so later
             // dates always compare higher.
-            int today = System.DateTime.Now.Year * 1000 + System.DateTime.Now.Month * 100 + System.DateTime.Now.Day;
+            int today = System.DateTime.Now.Year * 10000 + System.DateTime.Now.Month * 100 + System.DateTime.Now.Day;
 
             // Prevents a second reward on the same day; the date is saved before the reward is
             // given.

@@ -29,6 +29,9 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public float value;
+        float current;
+
+        /// <summary>Kept within the slider's default range, 0 to 1, as the engine's slider does.</summary>
+        public float value { get { return current; } set { current = Mathf.Clamp01(value); } }
     }
 }
