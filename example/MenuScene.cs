@@ -34,14 +34,6 @@ namespace Example
             var dmc = debug.AddComponent<DebugModeController>();
             dmc.stageNoText = Label("StageNo", debug.transform);
             dmc.debugModeText = Label("DebugMode", debug.transform, "DEBUG");
-
-            // The shops' animated gacha and robot, whose animation events play sounds (until the shop
-            // panels hold their own).
-            GameObject gacha = Obj("GachaEffect", canvas);
-            Speaker(gacha);
-            gacha.AddComponent<GachaController>().getClip = new AudioClip("se_gacha_get");
-            GameObject robo = Obj("ShopRobo", canvas);
-            robo.AddComponent<ShopRoboController>().anim = robo.AddComponent<Animator>();
         }
 
         /// <summary>The reward screen: a tappable panel, the slot's reel, the movie button and the touch text.</summary>

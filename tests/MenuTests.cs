@@ -417,13 +417,13 @@ public class MenuTests
         Assert.Equal(("se_button", 0f), (se.audioS.oneShots.Last().name, se.audioS.panStereo));
 
         // Animation events of the shops and the daily reward.
-        var gacha = Find<GachaController>();
+        var gacha = Host.Find("Canvas/WeaponShop/GachaCanvas").GetComponent<GachaController>();
         gacha.PlayGetSe();
         Assert.Same(gacha.getClip, gacha.GetComponent<AudioSource>().oneShots.Single());
         DailyRewardItem day = Host.Find("Canvas/PanelDailyReward/Day1").GetComponent<DailyRewardItem>();
         day.PlayRewardSe();
         Assert.Same(day.rewardClip, day.GetComponent<AudioSource>().oneShots.Single());
-        var robo = Find<ShopRoboController>();
+        var robo = Host.Find("Canvas/RoboShop/PreviewRobo").GetComponent<ShopRoboController>();
         robo.PlayMove();
         Assert.True(robo.anim.GetBool("isMove"));
         robo.PlayMove();
