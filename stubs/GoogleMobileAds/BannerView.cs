@@ -11,34 +11,21 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 
-        public string UnitId { get; private set; }
-        public AdSize Size { get; private set; }
-        public AdPosition Position { get; private set; }
+        readonly string unitId;
 
         /// <summary>Read-out: true while the banner is on screen (loaded, not hidden, not destroyed).</summary>
-        public bool IsShowing { get { return loaded && !hidden && !destroyed; } }
+        internal bool IsShowing { get { return loaded && !hidden && !destroyed; } }
 
         public BannerView(string unitId, AdSize size, AdPosition position)
         {
-            UnitId = unitId;
-            Size = size;
-            Position = position;
+            this.unitId = unitId;
             MobileAds.banners.Add(this);
         }
 
         public void LoadAd(AdRequest request)
         {
-            if (destroyed) return;
-            MobileAds.Load(UnitId, () =>
-            {
-                if (destroyed) return;
-                loaded = true;
-                if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
-            }, message =>
-            {
-                if (destroyed) return;
-                if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = message });
-            });
+            MobileAds.Load(unitId, () => destroyed, () => { loaded = true; OnAdLoaded?.Invoke(this, EventArgs.Empty); },
+                message => OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = message }));
         }
 
         public void Hide() { hidden = true; }

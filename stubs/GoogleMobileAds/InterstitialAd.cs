@@ -20,17 +20,8 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
-            if (destroyed) return;
-            MobileAds.Load(unitId, () =>
-            {
-                if (destroyed) return;
-                loaded = true;
-                if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
-            }, message =>
-            {
-                if (destroyed) return;
-                if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = message });
-            });
+            MobileAds.Load(unitId, () => destroyed, () => { loaded = true; OnAdLoaded?.Invoke(this, EventArgs.Empty); },
+                message => OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = message }));
         }
 
         public bool IsLoaded() { return loaded && !destroyed; }

@@ -14,9 +14,6 @@ namespace GoogleMobileAds.Api
         /// <summary>Test hook: while set, every ad load reports failed instead of loaded.</summary>
         public static bool FailLoads;
 
-        /// <summary>Read-out: the app id given to Initialize (null before).</summary>
-        public static string AppId { get; private set; }
-
         /// <summary>Read-out: how many interstitials have been shown.</summary>
         public static int ShownInterstitials { get; internal set; }
 
@@ -26,16 +23,20 @@ namespace GoogleMobileAds.Api
         /// <summary>Read-out: how many banners are on screen now (loaded, not hidden, not destroyed).</summary>
         public static int ShowingBanners { get { return banners.Count(b => b.IsShowing); } }
 
+        /// <summary>Nothing to set up here: every ad answers from this stand-in.</summary>
         public static void Initialize(string appId)
         {
-            AppId = appId;
         }
 
-        /// <summary>Answers a load on a later frame: loaded, or failed without a unit id or while FailLoads is set.</summary>
-        internal static void Load(string unitId, Action loaded, Action<string> failed)
+        /// <summary>
+        /// Answers a load on a later frame, unless the ad is gone by then: loaded, or failed without a
+        /// unit id or while FailLoads is set.
+        /// </summary>
+        internal static void Load(string unitId, Func<bool> gone, Action loaded, Action<string> failed)
         {
             Engine.Later(() =>
             {
+                if (gone()) return;
                 if (string.IsNullOrEmpty(unitId)) failed("Invalid ad unit id");
                 else if (FailLoads) failed("No fill");
                 else loaded();
@@ -45,7 +46,6 @@ namespace GoogleMobileAds.Api
         internal static void ResetStandIn()
         {
             FailLoads = false;
-            AppId = null;
             ShownInterstitials = 0;
             ShownRewardedVideos = 0;
             banners.Clear();

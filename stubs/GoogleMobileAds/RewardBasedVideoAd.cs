@@ -24,14 +24,8 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request, string unitId)
         {
-            MobileAds.Load(unitId, () =>
-            {
-                loaded = true;
-                if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
-            }, message =>
-            {
-                if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = message });
-            });
+            MobileAds.Load(unitId, () => false, () => { loaded = true; OnAdLoaded?.Invoke(this, EventArgs.Empty); },
+                message => OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = message }));
         }
 
         public bool IsLoaded() { return loaded; }

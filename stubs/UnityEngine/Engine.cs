@@ -51,7 +51,6 @@ namespace UnityEngine
         public static void Frame(float dt)
         {
             frame++;
-            Time.unscaledDeltaTime = dt;
             Time.deltaTime = dt * Time.timeScale;
             time += Time.deltaTime;
             Input.BeginFrame();
@@ -95,7 +94,7 @@ namespace UnityEngine
             objects.Clear(); components.Clear(); coroutines.Clear(); doomed.Clear(); delayed.Clear(); later.Clear();
             Errors.Clear();
             building = null; assetMode = false; time = 0; frame = 0; physicsTime = 0;
-            Time.timeScale = 1f; Time.deltaTime = 0; Time.unscaledDeltaTime = 0;
+            Time.timeScale = 1f; Time.deltaTime = 0;
             Input.Reset();
             Resources.assets.Clear();
             SceneManagement.SceneManager.ResetStandIn();
@@ -369,7 +368,7 @@ namespace UnityEngine
 
         static GameObject CopyTree(GameObject src, Dictionary<Object, Object> map)
         {
-            var go = new GameObject(src.name) { tag = src.tag, layer = src.layer };
+            var go = new GameObject(src.name) { tag = src.tag };
             if (src.transform is RectTransform) go.AddComponent(typeof(RectTransform));
             if (!src.activeSelf) go.SetActive(false);
             go.transform.localPosition = src.transform.localPosition;

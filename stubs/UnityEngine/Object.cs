@@ -20,8 +20,6 @@ namespace UnityEngine
 
         public virtual string name { get { return objectName; } set { objectName = value; } }
 
-        public int GetInstanceID() { return id; }
-
         internal static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
 
         public static implicit operator bool(Object o) { return !IsNull(o); }
@@ -84,7 +82,6 @@ namespace UnityEngine
         Transform xform;
 
         public string tag = "Untagged";
-        public int layer;
         public bool activeSelf { get; private set; } = true;
 
         public GameObject() : this("New Game Object") { }
@@ -225,7 +222,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled { get { return isEnabled && go.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour

@@ -9,11 +9,9 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float fixedDeltaTime = 0.02f;
         public static float timeScale = 1f;
         public static float time { get { return (float)Engine.time; } }
-        public static int frameCount { get { return Engine.frame; } }
     }
 
     public enum KeyCode

@@ -100,9 +100,9 @@ namespace UnityEngine
                 m[2, 0] * v.x + m[2, 1] * v.y + m[2, 2] * v.z + m[2, 3]);
         }
 
-        public Vector3 TransformPoint(Vector3 local) { return Apply(WorldMatrix(), local); }
+        internal Vector3 TransformPoint(Vector3 local) { return Apply(WorldMatrix(), local); }
 
-        public Vector3 InverseTransformPoint(Vector3 world)
+        internal Vector3 InverseTransformPoint(Vector3 world)
         {
             float[,] m = WorldMatrix();
             Vector3 d = world - new Vector3(m[0, 3], m[1, 3], m[2, 3]);

@@ -10,7 +10,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
 
         /// <summary>The root objects, inactive ones too (those kept by DontDestroyOnLoad among them).</summary>
         public GameObject[] GetRootGameObjects()
@@ -49,7 +48,7 @@ namespace UnityEngine.SceneManagement
             if (pending < 0) return;
             int index = pending;
             pending = -1;
-            active = new Scene { name = scenes[index].Key, buildIndex = index };
+            active = new Scene { name = scenes[index].Key };
             Engine.Rebuild(scenes[index].Value);
         }
 
