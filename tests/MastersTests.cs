@@ -7,22 +7,21 @@ using Xunit;
 
 public class MastersTests
 {
-    static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
 
     [Fact]
     public void FirstRunGrantsTheDefaultsOnceAndTheHeroArmsTheEquippedWeapon()
     {
         GameMaster gm = Play.Start();
-        InventoryController inventory = Find<ItemMaster>().inventory;
-        Assert.Equal(1, inventory.GetItemCount(Find<ItemMaster>().GetItem(1)));
-        Assert.Equal(1, inventory.GetItemCount(Find<ItemMaster>().GetItem(101)));
+        InventoryController inventory = Play.Find<ItemMaster>().inventory;
+        Assert.Equal(1, inventory.GetItemCount(Play.Find<ItemMaster>().GetItem(1)));
+        Assert.Equal(1, inventory.GetItemCount(Play.Find<ItemMaster>().GetItem(101)));
         Assert.Equal(3, gm.pc.GetWeaponAttack());
 
         // A second copy adds one to the attack; a new start grants nothing again.
-        inventory.IncreaseItem(Find<ItemMaster>().GetItem(101), 1);
+        inventory.IncreaseItem(Play.Find<ItemMaster>().GetItem(101), 1);
         Host.Start(new Options { DataPath = Application.persistentDataPath });
-        Assert.Equal(2, Find<ItemMaster>().inventory.GetItemCount(Find<ItemMaster>().GetItem(101)));
-        Assert.Equal(1, Find<ItemMaster>().inventory.GetItemCount(Find<ItemMaster>().GetItem(1)));
+        Assert.Equal(2, Play.Find<ItemMaster>().inventory.GetItemCount(Play.Find<ItemMaster>().GetItem(101)));
+        Assert.Equal(1, Play.Find<ItemMaster>().inventory.GetItemCount(Play.Find<ItemMaster>().GetItem(1)));
         Assert.Equal(4, Play.Gm.pc.GetWeaponAttack());
         Play.NoErrors();
     }
@@ -31,8 +30,8 @@ public class MastersTests
     public void TheStoreOffersEveryItemButTheDefaultsAndTheDailyBonusWeapons()
     {
         Play.Start();
-        var im = Find<ItemMaster>();
-        var bp = Find<BasePurchase>();
+        var im = Play.Find<ItemMaster>();
+        var bp = Play.Find<BasePurchase>();
         Assert.True(bp.IsInitialized());
         Assert.NotEmpty(im.GetDailyBonusItemList());
         Assert.All(im.GetDailyBonusItemList(), i => Assert.Equal("Failed to get the price", bp.GetItemPrice(BasePurchase.productIdWeapon + i.id)));
@@ -46,7 +45,7 @@ public class MastersTests
     public void UsingCoinsSpendsThemAndIsRefusedBelowThePrice()
     {
         Play.Start();
-        var cm = Find<CoinMaster>();
+        var cm = Play.Find<CoinMaster>();
         cm.AddCoin(350);
         Assert.True(cm.UseCoin(300));
         Assert.Equal(50, cm.GetCoinCount());
@@ -58,11 +57,11 @@ public class MastersTests
     public void ScoresAreReportedUnderThePlatformsLeaderboard()
     {
         Play.Start();
-        Find<RankingController>().WriteLeaderBoard(40, "LEADERBOARD_ID_HIGH_SCORE");
-        Find<RankingController>().WriteLeaderBoard(3, "LEADERBOARD_ID_STAGE");
+        Play.Find<RankingController>().WriteLeaderBoard(40, "LEADERBOARD_ID_HIGH_SCORE");
+        Play.Find<RankingController>().WriteLeaderBoard(3, "LEADERBOARD_ID_STAGE");
         Assert.Equal(new[] { (Const.androidHighScoreLeaderBoardId, 40L), (Const.androidTopStageLeaderBoardId, 3L) }, Social.reported.Select(r => (r.Key, r.Value)));
         Play.Start(new Options { Platform = RuntimePlatform.IPhonePlayer });
-        Find<RankingController>().WriteLeaderBoard(41, "LEADERBOARD_ID_HIGH_SCORE");
+        Play.Find<RankingController>().WriteLeaderBoard(41, "LEADERBOARD_ID_HIGH_SCORE");
         Assert.Equal(new[] { (Const.iosHighScoreLeaderBoardId, 41L) }, Social.reported.Select(r => (r.Key, r.Value)));
         Assert.True(Social.localUser.authenticated);
     }

@@ -11,22 +11,9 @@ using Xunit;
 
 public class MenuTests
 {
-    static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
     static GameMaster.GAME_STATUS Status { get { return Play.Gm.GetStatus(); } }
-    static int Coins { get { return Find<CoinMaster>().GetCoinCount(); } }
-    static AudioSource Music { get { return Find<BgmController>().GetComponent<AudioSource>(); } }
-
-    static void ClearStage(GameMaster gm)
-    {
-        gm.GameStart();
-        for (int i = 0; i < Map.GetNowStage().mobCount; i++) Play.Shoot();
-        Play.Until(() => Status == GameMaster.GAME_STATUS.BOSS_APPEAR, 5f, "the boss");
-        while (Status != GameMaster.GAME_STATUS.STAGING)
-        {
-            Play.Shoot(critical: false);
-            Play.Until(() => Status != GameMaster.GAME_STATUS.SHOOT_START, 1f, "the hit");
-        }
-    }
+    static int Coins { get { return Play.Find<CoinMaster>().GetCoinCount(); } }
+    static AudioSource Music { get { return Play.Find<BgmController>().GetComponent<AudioSource>(); } }
 
     static SlotParts Centred(SlotController slot)
     {
@@ -37,7 +24,7 @@ public class MenuTests
     public void TheFifthClearSpinsTheSlotTwiceWithAVideoThenATapStartsTheNextStage()
     {
         GameMaster gm = Play.Start(null, (Const.prefMapStageClear, 4));
-        ClearStage(gm);
+        Play.ClearStage();
         Assert.Equal(("bgm_clear", false), (Music.clip.name, Music.loop));
         Play.Until(() => gm.panelReward.activeSelf, 8f, "the reward panel");
         Assert.Equal(5, PlayerPrefs.GetInt(Const.prefMapStageClear));
@@ -76,7 +63,7 @@ public class MenuTests
     {
         Play.Start();
         Host.Press("Canvas/PanelReward", "SetActive", "true");
-        SlotController slot = Find<SlotController>();
+        SlotController slot = Play.Find<SlotController>();
         Play.Until(() => slot.spinCount == 1, 8f, "the first pay-out");
         int first = Centred(slot).num;
         int made = slot.slot.GetComponentsInChildren<SlotParts>().Max(p => int.Parse(p.name.Split('_')[1]));
@@ -105,7 +92,7 @@ public class MenuTests
         Assert.Equal(new[] { "20", "35", "50", "75", "100", "120" }, daily.items.Take(6).Select(i => i.rewardText.text));
         Assert.True(daily.items[0].anim.TakeTrigger("Get"));
         int weapon = PlayerPrefs.GetInt("DailyWeaponID");
-        Assert.Contains(Find<ItemMaster>().GetDailyBonusItemList(), i => i.id == weapon);
+        Assert.Contains(Play.Find<ItemMaster>().GetDailyBonusItemList(), i => i.id == weapon);
         Assert.Equal("weapons_" + (weapon - 100), daily.items[6].transform.Find("RewardImage/GetReard/WeaponImage").GetComponent<Image>().sprite.name);
         Assert.Equal(1, PlayerPrefs.GetInt("DailyBonus"));
         Assert.False(daily.closeBtn.activeSelf);
@@ -132,10 +119,10 @@ public class MenuTests
         int coins = Coins;
         Host.Press("GameMaster", "NewGame");
         Play.NextScene(gm);
-        DailyReward daily = Find<DailyReward>();
+        DailyReward daily = Play.Find<DailyReward>();
         Assert.All(daily.items.Take(6), i => Assert.True(i.anim.GetBool("Got")));
         Assert.True(daily.items[6].anim.TakeTrigger("Get"));
-        Assert.Equal(1, Find<ItemMaster>().inventory.GetItemCount(Find<ItemMaster>().GetItem(107)));
+        Assert.Equal(1, Play.Find<ItemMaster>().inventory.GetItemCount(Play.Find<ItemMaster>().GetItem(107)));
         Assert.Equal(107, PlayerPrefs.GetInt("WeaponDesign"));
         Assert.Equal("Weapon_7(Clone)", Play.Weapon.name);
         Assert.Equal(coins, Coins);
@@ -147,7 +134,7 @@ public class MenuTests
         gm = Play.Gm;
         Host.Press("GameMaster", "NewGame");
         Play.NextScene(gm);
-        daily = Find<DailyReward>();
+        daily = Play.Find<DailyReward>();
         Assert.Equal(coins + 20, Coins);
         Assert.DoesNotContain(daily.items, i => i.anim.GetBool("Got"));
         Assert.True(daily.items[0].anim.TakeTrigger("Get"));
@@ -196,7 +183,7 @@ public class MenuTests
     {
         Play.Start();
         GameObject panel = Host.Find("Canvas/PanelShare");
-        Find<ShareManager>().PushShare(panel);
+        Play.Find<ShareManager>().PushShare(panel);
         Assert.False(panel.activeSelf);
         Assert.Equal(0, MobileAds.ShowingBanners);
         string image = Path.Combine(Application.persistentDataPath, "image.png");
@@ -253,7 +240,7 @@ public class MenuTests
 
         // A watched video pays once; the next one fails to load and the request times out.
         MobileAds.FailLoads = true;
-        var movie = Find<MovieRewardController>();
+        var movie = Play.Find<MovieRewardController>();
         int paid = 0;
         movie.rewardExecute = () => paid++;
         movie.PlayMovie();
@@ -344,7 +331,7 @@ public class MenuTests
     {
         Play.Start();
         int runs = 0;
-        Find<MainController>().escapeEvent = () => runs++;
+        Play.Find<MainController>().escapeEvent = () => runs++;
         Input.SetKey(KeyCode.Escape, true);
         Host.Wait(0.2f);
         Input.SetKey(KeyCode.Escape, false);
@@ -364,12 +351,12 @@ public class MenuTests
     public void DebugModeRemovesTheAdsMovesTheStageAndChangesTheBackground()
     {
         GameMaster gm = Play.Start(null, (Const.prefMapStageClear, 1));
-        var debug = Find<DebugModeController>();
+        var debug = Play.Find<DebugModeController>();
         Host.Press("Canvas/PanelDebug", "ChangeStage", "1");
         Assert.Equal("Stage 2", debug.stageNoText.text);
         Host.Press("Canvas/PanelDebug", "ChangeDebugMode");
         Assert.Equal(Color.red, debug.debugModeText.color);
-        Assert.Null(Find<GoogleMobileAdManager>());
+        Assert.Null(Play.Find<GoogleMobileAdManager>());
         Assert.Equal(0, MobileAds.ShowingBanners);
 
         Host.Press("Canvas/PanelDebug", "ChangeStage", "1");
@@ -396,7 +383,7 @@ public class MenuTests
     public void SoundsFollowThePlayPannedBySide()
     {
         GameMaster gm = Play.Start();
-        SeController se = Find<SeController>();
+        SeController se = Play.Find<SeController>();
         gm.GameStart();
         Play.Until(() => se.audioS.isPlaying, 2f, "the steps");
         Assert.Equal(("se_step", true), (se.audioS.clip.name, se.audioS.loop));

@@ -29,7 +29,9 @@ public static class Play
         return Gm;
     }
 
-    public static GameMaster Gm { get { return UnityEngine.Object.FindObjectOfType<GameMaster>(); } }
+    public static GameMaster Gm { get { return Find<GameMaster>(); } }
+
+    public static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
     /// <summary>Runs frames until the condition holds, failing after the given game time.</summary>
     public static void Until(Func<bool> condition, float seconds = 10f, string what = "condition")
@@ -85,5 +87,18 @@ public static class Play
         Until(() => Gm.GetStatus() == GameMaster.GAME_STATUS.SHOOT_START && Gm.pc.status == PlayerController.PLAYER_STATUS.AIM
             && Angle < 2f, 15f, "a low weapon");
         Host.Tap();
+    }
+
+    /// <summary>Plays the current stage: its mobs, then the boss until it dies.</summary>
+    public static void ClearStage()
+    {
+        Gm.GameStart();
+        for (int i = 0; i < Map.GetNowStage().mobCount; i++) Shoot();
+        Until(() => Gm.GetStatus() == GameMaster.GAME_STATUS.BOSS_APPEAR, 5f, "the boss");
+        while (Gm.GetStatus() != GameMaster.GAME_STATUS.STAGING)
+        {
+            Shoot(critical: false);
+            Until(() => Gm.GetStatus() != GameMaster.GAME_STATUS.SHOOT_START, 1f, "the hit");
+        }
     }
 }

@@ -13,15 +13,14 @@ using Xunit;
 
 public class ShopTests
 {
-    static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
-    static ItemMaster Im { get { return Find<ItemMaster>(); } }
-    static int Coins { get { return Find<CoinMaster>().GetCoinCount(); } }
+    static ItemMaster Im { get { return Play.Find<ItemMaster>(); } }
+    static int Coins { get { return Play.Find<CoinMaster>().GetCoinCount(); } }
 
     /// <summary>The shop's button click: the panel opens and the shop builds its list.</summary>
     static T Open<T>() where T : ShopMaster
     {
         Host.Press("Canvas/" + typeof(T).Name, "SetActive", "true");
-        return Find<T>();
+        return Play.Find<T>();
     }
 
     static List<ShopItemButton> Buttons(ShopMaster shop) { return shop.useItemContents.GetComponentsInChildren<ShopItemButton>().ToList(); }
@@ -123,7 +122,7 @@ public class ShopTests
     {
         Play.Start();
         WeaponShop shop = Open<WeaponShop>();
-        var bp = Find<BasePurchase>();
+        var bp = Play.Find<BasePurchase>();
         Scroll<WeaponShop>(1);
         shop.purchaseButton.GetComponent<ItemPurchase>().Buy();
         Assert.True(GameObject.Find("MovieLoadingCanvas(Clone)"));
@@ -156,14 +155,14 @@ public class ShopTests
         // On an Apple platform the restore is offered; a restored NoAds that the store reports fails
         // the receipt validation and grants nothing.
         Play.Start(new Options { Platform = RuntimePlatform.IPhonePlayer });
-        bp = Find<BasePurchase>();
+        bp = Play.Find<BasePurchase>();
         Assert.True(Host.Find("Canvas/PanelTitle/Purchase/ButtonRestore").activeSelf);
         Host.Press("Canvas/PanelTitle/Purchase", "RestorePurchase");
         Assert.Equal(1, UnityPurchasing.Restores);
         Assert.True(UnityPurchasing.ReportPurchase(BasePurchase.productIdNoAds));
         Host.Wait(0.1f);
         Assert.False(PlayerPrefs.HasKey(Const.prefNoAds) || bp.IsPurchasing());
-        Assert.True(Find<GoogleMobileAdManager>());
+        Assert.True(Play.Find<GoogleMobileAdManager>());
         Assert.Equal(1, MobileAds.ShowingBanners);
         Assert.True(Host.Find("Canvas/PanelTitle/Purchase/ButtonNoAds").activeSelf);
         Play.NoErrors();
@@ -173,20 +172,20 @@ public class ShopTests
     public void CoinsAreKeptAcrossRunsAndShownAfterEachChange()
     {
         Play.Start(null, (Const.prefCoinCount, 290));
-        Text shown = Find<DispCoin>().GetComponent<Text>();
+        Text shown = Play.Find<DispCoin>().GetComponent<Text>();
         Assert.Equal("290", shown.text);
-        Assert.False(Find<WeaponShopButton>().GetComponent<Animator>().GetBool("Ready"));
+        Assert.False(Play.Find<WeaponShopButton>().GetComponent<Animator>().GetBool("Ready"));
         Open<WeaponShop>();
         Host.Press("Canvas/WeaponShop", "getRewardCoin");
         Play.Until(() => shown.text == "325", 3f, "the video's coins");
         Assert.Equal(1, MobileAds.ShownRewardedVideos);
         Host.Wait(0.1f);
-        Assert.Equal("325", Find<WeaponShop>().coinCountText.text);
+        Assert.Equal("325", Play.Find<WeaponShop>().coinCountText.text);
 
         Host.Start(new Options { DataPath = Application.persistentDataPath });
-        shown = Find<DispCoin>().GetComponent<Text>();
+        shown = Play.Find<DispCoin>().GetComponent<Text>();
         Assert.Equal("325", shown.text);
-        Assert.True(Find<WeaponShopButton>().GetComponent<Animator>().GetBool("Ready"));
+        Assert.True(Play.Find<WeaponShopButton>().GetComponent<Animator>().GetBool("Ready"));
         Open<WeaponShop>();
         Host.Press("Canvas/WeaponShop", "GachaItem");
         Assert.Equal("25", shown.text);
@@ -200,7 +199,7 @@ public class ShopTests
         Play.Start(new Options { Language = SystemLanguage.Japanese });
         Host.Press("Canvas/ItemDetail", "SetActive", "true");
         Host.Press("Canvas/ItemDetail/Dialog", "SetItemDetail", "101");
-        var detail = Find<ItemDetailController>();
+        var detail = Play.Find<ItemDetailController>();
         Assert.Equal(("ハンドガン", "標準の銃", "所持数:", "1"),
             (detail.nameText.text, detail.contents.text, detail.inventoryCountTitle.text, detail.inventoryCount.text));
         Assert.Equal("weapons_1", detail.image.sprite.name);
@@ -289,7 +288,7 @@ public class ShopTests
     {
         Play.Start();
         WeaponShop shop = Open<WeaponShop>();
-        var bp = Find<BasePurchase>();
+        var bp = Play.Find<BasePurchase>();
         var buy = shop.purchaseButton.GetComponent<ItemPurchase>();
 
         // The daily-bonus weapons are not in the store.

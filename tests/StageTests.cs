@@ -9,7 +9,6 @@ using Xunit;
 
 public class StageTests
 {
-    static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
     static GameMaster.GAME_STATUS Status { get { return Play.Gm.GetStatus(); } }
 
     [Fact]
@@ -23,7 +22,7 @@ public class StageTests
         Assert.Equal(Scenes.FirstFloorTop, gm.pc.transform.position.y, 3);
         Assert.Equal("40", gm.titleBestScoreTxt.text);
         Assert.All(gm.stageNoText, t => Assert.Equal("STAGE 3", t.text));
-        AudioSource music = Find<BgmController>().GetComponent<AudioSource>();
+        AudioSource music = Play.Find<BgmController>().GetComponent<AudioSource>();
         Assert.True(music.isPlaying && music.loop && music.clip.name == "bgm_stage");
         Assert.Equal(1, MobileAds.ShowingBanners);
         Assert.True(GoogleMobileAdManager.IsInterstitialLoad());
@@ -52,30 +51,17 @@ public class StageTests
         Play.Shoot(critical: false);
         Play.Until(() => first.status == PlayerController.PLAYER_STATUS.DEAD, 1f, "the kill");
         Assert.Equal("3", gm.scoreTxt.text);
-        Assert.Equal(0, Find<CoinMaster>().GetCoinCount());
+        Assert.Equal(0, Play.Find<CoinMaster>().GetCoinCount());
 
         Play.Shoot(critical: true);
         Play.Until(() => gm.scoreTxt.text == "9", 1f, "double points");
-        Assert.Equal(2, Find<CoinMaster>().GetCoinCount());
+        Assert.Equal(2, Play.Find<CoinMaster>().GetCoinCount());
         Assert.True(gm.criticalPanel.activeSelf);
         Assert.Equal("+6", gm.criticalPointText.text);
         Play.Until(() => !first, 2.5f, "the dead mob removed");
         Play.WaitToAim();
         Assert.Equal(floorY + 2 * 0.5f, gm.pc.transform.position.y, 1);
         Play.NoErrors();
-    }
-
-    /// <summary>Plays the current stage: its mobs, then the boss hit once and killed.</summary>
-    static void ClearStage(GameMaster gm)
-    {
-        gm.GameStart();
-        for (int i = 0; i < Map.GetNowStage().mobCount; i++) Play.Shoot();
-        Play.Until(() => Status == GameMaster.GAME_STATUS.BOSS_APPEAR, 5f, "the boss");
-        while (Status != GameMaster.GAME_STATUS.STAGING)
-        {
-            Play.Shoot(critical: false);
-            Play.Until(() => Status != GameMaster.GAME_STATUS.SHOOT_START, 1f, "the hit");
-        }
     }
 
     [Fact]
@@ -88,7 +74,7 @@ public class StageTests
         EnemyController boss = gm.ec;
         Play.Until(() => boss.status != PlayerController.PLAYER_STATUS.FALL, 5f, "the landing");
         Assert.True(gm.cameraAnim.TakeTrigger("Shake"));
-        Assert.Equal(1.1f, Find<BgmController>().GetComponent<AudioSource>().pitch, 3);
+        Assert.Equal(1.1f, Play.Find<BgmController>().GetComponent<AudioSource>().pitch, 3);
 
         float landedY = boss.transform.position.y;
         Play.Shoot(critical: false);
@@ -97,19 +83,19 @@ public class StageTests
         Play.WaitToAim();
         Assert.True(boss.transform.position.y > landedY + 0.4f);
 
-        int coins = Find<CoinMaster>().GetCoinCount();
+        int coins = Play.Find<CoinMaster>().GetCoinCount();
         while (Status != GameMaster.GAME_STATUS.STAGING)
         {
-            coins = Find<CoinMaster>().GetCoinCount();
+            coins = Play.Find<CoinMaster>().GetCoinCount();
             Play.Shoot();
             Play.Until(() => Status != GameMaster.GAME_STATUS.SHOOT_START, 1f, "the hit");
         }
         coins += gm.criticalPanel.activeSelf ? 2 : 0;
-        Assert.Equal(coins + 35, Find<CoinMaster>().GetCoinCount());
+        Assert.Equal(coins + 35, Play.Find<CoinMaster>().GetCoinCount());
         string score = gm.scoreTxt.text;
         Play.NextScene(gm);
         Assert.Equal(1, PlayerPrefs.GetInt(Const.prefMapStageClear));
-        Assert.Equal(coins + 35 + 300, Find<CoinMaster>().GetCoinCount());
+        Assert.Equal(coins + 35 + 300, Play.Find<CoinMaster>().GetCoinCount());
         Assert.Contains(new System.Collections.Generic.KeyValuePair<string, long>(Const.androidTopStageLeaderBoardId, 1), Social.reported);
         Assert.Equal("STAGE 2", Play.Gm.stageNoText[0].text);
         Assert.Equal(score, Play.Gm.scoreTxt.text);
@@ -122,11 +108,11 @@ public class StageTests
     {
         GameMaster gm = Play.Start(null, (Const.prefMapStageClear, 1));
         Host.Wait(0.5f);
-        ClearStage(gm);
-        int coins = Find<CoinMaster>().GetCoinCount();
+        Play.ClearStage();
+        int coins = Play.Find<CoinMaster>().GetCoinCount();
         Play.NextScene(gm);
         Assert.Equal(2, PlayerPrefs.GetInt(Const.prefMapStageClear));
-        Assert.Equal(coins, Find<CoinMaster>().GetCoinCount());
+        Assert.Equal(coins, Play.Find<CoinMaster>().GetCoinCount());
         Assert.Equal(1, MobileAds.ShownInterstitials);
         Play.NoErrors();
     }
@@ -230,7 +216,7 @@ public class StageTests
         Play.Until(() => Play.Weapon.GetLongTap(), 3f, "the pick-up");
         Assert.False(GameObject.Find("Treasure(Clone)"));
 
-        AudioSource se = Find<SeController>().audioS;
+        AudioSource se = Play.Find<SeController>().audioS;
         int shots = se.oneShots.Count;
         Host.Hold(1f);
         Assert.InRange(se.oneShots.Count(c => c.name == "se_gun") - shots, 19, 21);
