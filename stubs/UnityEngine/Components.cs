@@ -40,13 +40,8 @@ namespace UnityEngine
             get
             {
                 if (sprite == null) return new Bounds(transform.position, Vector3.zero);
-                float[,] m = transform.WorldMatrix();
                 Vector2 lo = new Vector2(-sprite.pivot.x * sprite.size.x, -sprite.pivot.y * sprite.size.y);
-                Vector2 hi = lo + sprite.size;
-                var corners = new[] { lo, hi, new Vector2(lo.x, hi.y), new Vector2(hi.x, lo.y) }.Select(c => (Vector2)Transform.Apply(m, c)).ToList();
-                var min = new Vector2(corners.Min(c => c.x), corners.Min(c => c.y));
-                var max = new Vector2(corners.Max(c => c.x), corners.Max(c => c.y));
-                return new Bounds((min + max) / 2f, max - min);
+                return transform.WorldBox(lo, lo + sprite.size);
             }
         }
     }

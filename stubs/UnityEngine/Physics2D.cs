@@ -45,13 +45,7 @@ namespace UnityEngine
         {
             get
             {
-                float[,] m = transform.WorldMatrix();
-                Vector2 h = Size / 2f;
-                var corners = new[] { new Vector2(-h.x, -h.y), new Vector2(h.x, -h.y), new Vector2(-h.x, h.y), new Vector2(h.x, h.y) }
-                    .Select(c => (Vector2)Transform.Apply(m, offset + c)).ToList();
-                var min = new Vector2(corners.Min(c => c.x), corners.Min(c => c.y));
-                var max = new Vector2(corners.Max(c => c.x), corners.Max(c => c.y));
-                return new Bounds((min + max) / 2f, max - min);
+                return transform.WorldBox(offset - Size / 2f, offset + Size / 2f);
             }
         }
     }
@@ -86,13 +80,14 @@ namespace UnityEngine
 
             var live = Engine.Live<Collider2D>().Where(c => c.enabled).ToList();
             var boxes = live.ToDictionary(c => c, c => c.bounds);
+            var bodies = live.ToDictionary(c => c, c => c.attachedRigidbody);
             var now = new HashSet<Tuple<Collider2D, Collider2D>>();
             for (int i = 0; i < live.Count; i++)
             {
                 for (int j = i + 1; j < live.Count; j++)
                 {
                     Collider2D a = live[i], b = live[j];
-                    Rigidbody2D ra = a.attachedRigidbody, rbb = b.attachedRigidbody;
+                    Rigidbody2D ra = bodies[a], rbb = bodies[b];
                     if ((ra == null && rbb == null) || ra == rbb) continue;
                     if (!Touch(boxes[a], boxes[b], Moved(a) - Moved(b))) continue;
                     var pair = Tuple.Create(a, b);

@@ -2,6 +2,7 @@
 // position, rotation (real 3D quaternions) and scale, and the world values derived from them.
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -113,6 +114,16 @@ namespace UnityEngine
                 ((f * k - g * i) * d.x - (b * k - c * i) * d.y + (b * g - c * f) * d.z) / det,
                 (-(e * k - g * h) * d.x + (a * k - c * h) * d.y - (a * g - c * e) * d.z) / det,
                 ((e * i - f * h) * d.x - (a * i - b * h) * d.y + (a * f - b * e) * d.z) / det);
+        }
+
+        /// <summary>The world box around a local rectangle's corners.</summary>
+        internal Bounds WorldBox(Vector2 lo, Vector2 hi)
+        {
+            float[,] m = WorldMatrix();
+            var corners = new[] { lo, hi, new Vector2(lo.x, hi.y), new Vector2(hi.x, lo.y) }.Select(c => (Vector2)Apply(m, c)).ToList();
+            var min = new Vector2(corners.Min(c => c.x), corners.Min(c => c.y));
+            var max = new Vector2(corners.Max(c => c.x), corners.Max(c => c.y));
+            return new Bounds((min + max) / 2f, max - min);
         }
 
         public Vector3 position
