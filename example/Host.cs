@@ -20,6 +20,7 @@ namespace Example
         public int Width = 1080;
         public int Height = 1920;
         public bool Vibration = true;
+        public bool Offline;
         public int Seed = 1;
         public string DataPath = "save";
         public string Price = "$0.99";
@@ -40,6 +41,8 @@ namespace Example
             Screen.width = o.Width;
             Screen.height = o.Height;
             SystemInfo.supportsVibration = o.Vibration;
+            if (o.Offline) Application.internetReachability = NetworkReachability.NotReachable;
+            GoogleMobileAds.Api.MobileAds.FailLoads = o.Offline;
             UnityEngine.Random.InitState(o.Seed);
             UnityEngine.Purchasing.UnityPurchasing.Price = o.Price;
             Prefabs.Register();

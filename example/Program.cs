@@ -9,7 +9,7 @@ namespace Example
     public static class Program
     {
         const string Usage = "usage: dotnet run --project example -- [--platform Android|IPhonePlayer|...] [--language English|Japanese|...]"
-            + " [--screen WxH] [--no-vibration] [--seed N] [--data DIR] [commands-file]";
+            + " [--screen WxH] [--no-vibration] [--offline] [--seed N] [--data DIR] [commands-file]";
 
         public static int Main(string[] args)
         {
@@ -27,6 +27,7 @@ namespace Example
                         o.Height = int.Parse(size[1]);
                         break;
                     case "--no-vibration": o.Vibration = false; break;
+                    case "--offline": o.Offline = true; break;
                     case "--seed": o.Seed = int.Parse(args[++i]); break;
                     case "--data": o.DataPath = args[++i]; break;
                     case "--help": Console.WriteLine(Usage); return 0;

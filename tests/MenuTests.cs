@@ -291,19 +291,21 @@ public class MenuTests
     }
 
     [Fact]
-    public void AResumeRightAfterAnAdShowsNoInterstitial()
+    public void TheResumeAnAdOrVideoCausesIsUsedUpSoTheNextPlayerResumesShowInterstitials()
     {
-        GameMaster gm = Play.Start();
+        Play.Start();
+        Host.Press("Canvas/WeaponShop", "SetActive", "true");
+        Host.Press("Canvas/WeaponShop", "getRewardCoin");
+        Host.Wait(1f);
+        Assert.Equal(1, MobileAds.ShownRewardedVideos);
         Host.Pause(true);
         Host.Pause(false);
-        Host.Press("GameMaster", "NewGame");
-        Play.NextScene(gm);
-        Assert.Equal(1, MobileAds.ShownInterstitials);
+        Assert.Equal(0, MobileAds.ShownInterstitials);
+        Host.Pause(true);
+        Host.Pause(false);
         Host.Wait(0.2f);
-        Assert.True(GoogleMobileAdManager.IsInterstitialLoad());
-        Host.Pause(true);
-        Host.Pause(false);
         Assert.Equal(1, MobileAds.ShownInterstitials);
+        Assert.True(GoogleMobileAdManager.IsInterstitialLoad());
         Host.Pause(true);
         Host.Pause(false);
         Assert.Equal(2, MobileAds.ShownInterstitials);

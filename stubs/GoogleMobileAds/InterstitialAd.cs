@@ -1,5 +1,6 @@
 // Stand-in for the Google Mobile Ads Unity plug-in's InterstitialAd (GoogleMobileAds.Api): a plain
 // stand-in, not the real SDK. Loads and closes answer on a later frame; a destroyed ad does nothing.
+// A shown ad sends the app to the background and back, as on a device.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -26,13 +27,13 @@ namespace GoogleMobileAds.Api
 
         public bool IsLoaded() { return loaded && !destroyed; }
 
-        /// <summary>Shows a loaded ad; the user closes it on the next frame. Not loaded: nothing happens.</summary>
+        /// <summary>Shows a loaded ad, in the background; the user closes it on the next frame. Not loaded: nothing happens.</summary>
         public void Show()
         {
             if (!IsLoaded()) return;
             loaded = false;
             MobileAds.ShownInterstitials++;
-            UnityEngine.Engine.Later(() =>
+            UnityEngine.Engine.InBackground(() =>
             {
                 if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
             });

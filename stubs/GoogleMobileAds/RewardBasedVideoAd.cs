@@ -1,5 +1,6 @@
 // Stand-in for the Google Mobile Ads Unity plug-in's RewardBasedVideoAd (GoogleMobileAds.Api): a plain
-// stand-in, not the real SDK. One shared instance; a shown video rewards on a later frame, closes on the next.
+// stand-in, not the real SDK. One shared instance; a shown video plays in the background on a later
+// frame, rewards, and closes, which brings the app back.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -30,19 +31,18 @@ namespace GoogleMobileAds.Api
 
         public bool IsLoaded() { return loaded; }
 
-        /// <summary>Plays a loaded video: rewarded on the next frame, closed on the frame after. Not loaded: nothing happens.</summary>
+        /// <summary>Plays a loaded video on the next frame, in the background: rewarded, then closed. Not loaded: nothing happens.</summary>
         public void Show()
         {
             if (!loaded) return;
             loaded = false;
             MobileAds.ShownRewardedVideos++;
-            UnityEngine.Engine.Later(() =>
+            UnityEngine.Engine.InBackground(() =>
+            {
+                if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
+            }, () =>
             {
                 if (OnAdRewarded != null) OnAdRewarded(this, EventArgs.Empty);
-                UnityEngine.Engine.Later(() =>
-                {
-                    if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
-                });
             });
         }
     }

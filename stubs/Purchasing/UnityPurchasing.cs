@@ -24,12 +24,15 @@ namespace UnityEngine.Purchasing
 
             public bool Offers(Product product) { return product != null && offered.Contains(product); }
 
-            /// <summary>The user does not pay here: the purchase fails on a later frame.</summary>
+            /// <summary>
+            /// The purchase dialog sends the app to the background; the user does not pay here, so when
+            /// the app is back the purchase fails.
+            /// </summary>
             public void InitiatePurchase(Product product)
             {
                 Initiated.Add(product == null ? null : product.definition.id);
                 PurchaseFailureReason reason = Offers(product) ? PurchaseFailureReason.PaymentDeclined : PurchaseFailureReason.ProductUnavailable;
-                Engine.Later(() => listener.OnPurchaseFailed(product, reason));
+                Engine.InBackground(() => listener.OnPurchaseFailed(product, reason));
             }
 
             public void ConfirmPendingPurchase(Product product)

@@ -40,6 +40,22 @@ namespace UnityEngine
         /// <summary>Runs an action at the start of the next frame (how outside services answer).</summary>
         internal static void Later(Action action) { later.Add(action); }
 
+        /// <summary>
+        /// A full-screen outside dialog (an ad, the store's purchase): at the start of the next frame the
+        /// app goes to the background, whileAway runs, the app comes back, then back runs. No frame runs
+        /// in between, as none does while a device's app is in the background.
+        /// </summary>
+        internal static void InBackground(Action back, Action whileAway = null)
+        {
+            Later(() =>
+            {
+                ApplicationPause(true);
+                whileAway?.Invoke();
+                ApplicationPause(false);
+                back();
+            });
+        }
+
         /// <summary>Runs frames of the given length until the given game-independent time has passed.</summary>
         public static void Run(float seconds, float frameLength = 1f / 60f)
         {
