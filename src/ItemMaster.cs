@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// アイテムマスタ: the catalogue of robot skins (ids from 1) and weapons (ids from 101), and the
+/// The catalogue of robot skins (ids from 1) and weapons (ids from 101), and the
 /// player's inventory of them. Skin 1 and weapon 101 are the free defaults, granted on the first run.
 /// </summary>
 public class ItemMaster : MonoBehaviour
@@ -14,7 +14,7 @@ public class ItemMaster : MonoBehaviour
 
     void Awake()
     {
-        // ロボデザイン: scopeLength and aimingSpeed are bonus fractions, 0.1 shows "+10%".
+        // Robot skins: scopeLength and aimingSpeed are bonus fractions, 0.1 shows "+10%".
         itemList.Add(new Item(1, Item.ITEM_TYPE.ROBO_DESIGN, Item.ITEM_EFFECT.NONE, "ノーマル", "Normal",
             "標準のロボ", "The standard robo", 30f, 0, 0, 0f, 0f, 1));
         itemList.Add(new Item(2, Item.ITEM_TYPE.ROBO_DESIGN, Item.ITEM_EFFECT.NONE, "スピード", "Speed",
@@ -24,7 +24,7 @@ public class ItemMaster : MonoBehaviour
         itemList.Add(new Item(4, Item.ITEM_TYPE.ROBO_DESIGN, Item.ITEM_EFFECT.NONE, "エース", "Ace",
             "照準が速くて長い", "Faster aim and longer scope", 10f, 0, 0, 0.2f, 0.2f, 3));
 
-        // 武器デザイン: scopeLength is the scope's x scale, aimingSpeed the swing speed.
+        // Weapons: scopeLength is the scope's x scale, aimingSpeed the swing speed.
         itemList.Add(new Item(101, Item.ITEM_TYPE.WEAPON_DESIGN, Item.ITEM_EFFECT.NONE, "ハンドガン", "Handgun",
             "標準の銃", "The standard gun", 30f, 3, 1, 1f, 1f, 1));
         itemList.Add(new Item(102, Item.ITEM_TYPE.WEAPON_DESIGN, Item.ITEM_EFFECT.NONE, "ツインガン", "Twin gun",
@@ -35,7 +35,7 @@ public class ItemMaster : MonoBehaviour
             "4連射、短い照準", "Fires four shots, short scope", 15f, 2, 4, 0.8f, 1f, 3));
         itemList.Add(new Item(105, Item.ITEM_TYPE.WEAPON_DESIGN, Item.ITEM_EFFECT.NONE, "マシンガン", "Machine gun",
             "8連射、弾がばらける", "Fires eight spreading shots", 10f, 1, 8, 1f, 1.2f, 4));
-        // ログインボーナス限定: given by the daily reward's day 7 only.
+        // Daily-bonus weapons, given by the daily reward's day 7 only.
         itemList.Add(new Item(106, Item.ITEM_TYPE.WEAPON_DESIGN, Item.ITEM_EFFECT.NONE, "ゴールドガン", "Gold gun",
             "ログインボーナス限定の強力な銃", "A strong gun from the daily reward", 10f, 8, 2, 1.2f, 1f, 5, true));
         itemList.Add(new Item(107, Item.ITEM_TYPE.WEAPON_DESIGN, Item.ITEM_EFFECT.NONE, "レーザー", "Laser",

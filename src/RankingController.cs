@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// ランキング: reports scores to the platform's leaderboards through the engine's Social API.
+/// Reports scores to the platform's leaderboards through the engine's Social API.
 /// </summary>
 public class RankingController : MonoBehaviour
 {

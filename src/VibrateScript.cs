@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// 振動: a short vibration of the device.
+/// A short vibration of the device.
 /// </summary>
 public static class VibrateScript
 {

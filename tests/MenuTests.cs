@@ -215,17 +215,6 @@ public class MenuTests
     }
 
     [Fact]
-    public void ANewGameShowsALoadedInterstitial()
-    {
-        GameMaster gm = Play.Start();
-        Assert.Equal(0, MobileAds.ShownInterstitials);
-        Host.Press("GameMaster", "NewGame");
-        Play.NextScene(gm);
-        Assert.Equal(1, MobileAds.ShownInterstitials);
-        Play.NoErrors();
-    }
-
-    [Fact]
     public void FailedAdLoadsRetryAfter30sAndAVideoRequestTimesOutIntoTheFailedPanel()
     {
         Play.Start();

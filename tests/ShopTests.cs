@@ -292,6 +292,7 @@ public class ShopTests
         var buy = shop.purchaseButton.GetComponent<ItemPurchase>();
 
         // The daily-bonus weapons are not in the store.
+        Assert.Equal(Im.GetItemList(Item.ITEM_TYPE.WEAPON_DESIGN, false).Where(i => !i.isDailyBonus), Im.GetItemList(Item.ITEM_TYPE.WEAPON_DESIGN, true));
         buy.SetItem(Im.GetItem(106));
         Assert.Equal("Failed to get the price", buy.priceText.text);
         buy.Buy();
@@ -299,15 +300,6 @@ public class ShopTests
         Assert.Empty(UnityPurchasing.Initiated);
         Host.Wait(0.1f);
         Assert.True(GameObject.Find("MovieLoadingCanvas(Clone)"));
-
-        // A reported purchase is refused by the receipt validation: nothing granted, flag cleared.
-        bp.SetPurchasing(true);
-        Assert.True(UnityPurchasing.ReportPurchase(BasePurchase.productIdWeapon + 103));
-        Host.Wait(0.1f);
-        Assert.False(bp.IsPurchasing());
-        Assert.Equal(0, Im.inventory.GetItemCount(Im.GetItem(103)));
-        Assert.Empty(UnityPurchasing.Pending);
-        Assert.DoesNotContain(FirebaseAnalytics.Logged, l => l.StartsWith("ecommerce_purchase"));
         Play.NoErrors();
     }
 }

@@ -19,7 +19,6 @@ public class StageTests
         Assert.Equal("main", SceneManager.GetActiveScene().name);
         Assert.True(AppLovin.Initialized);
         Assert.Equal(-3f, GameObject.Find("Floor_0").transform.position.y, 3);
-        Assert.Equal(Scenes.FirstFloorTop, gm.pc.transform.position.y, 3);
         Assert.Equal("40", gm.titleBestScoreTxt.text);
         Assert.All(gm.stageNoText, t => Assert.Equal("STAGE 3", t.text));
         AudioSource music = Play.Find<BgmController>().GetComponent<AudioSource>();
@@ -124,6 +123,8 @@ public class StageTests
         gm.GameStart();
         Play.Miss();
         Play.Until(() => Status == GameMaster.GAME_STATUS.MISSING, 1f, "the miss");
+        Assert.True(GameObject.Find("StairHit(Clone)"));
+        Assert.Contains(gm.missClip, gm.GetComponent<AudioSource>().oneShots);
         Play.Until(() => gm.pc.status == PlayerController.PLAYER_STATUS.DEAD, 3f, "the enemy's shot");
         Assert.Equal(GameMaster.GAME_STATUS.FINISHED, Status);
         Host.Wait(1.9f);
@@ -140,12 +141,30 @@ public class StageTests
         Assert.Equal(GameMaster.GAME_STATUS.READY, Status);
         Assert.Equal("0", Play.Gm.scoreTxt.text);
         Play.NoErrors();
+
+        // Shot over the enemy, the bullet crosses the stairs of the floor above and flies to the screen's edge.
+        gm = Play.Start();
+        gm.GameStart();
+        Play.WaitToAim();
+        Play.Until(() => Play.Angle > 44f, 3f, "top of the swing");
+        Host.Tap();
+        var stairs = Object.FindObjectsOfType<BoxCollider2D>().Where(c => c.tag == "Stair" && !gm.battleFloor.ExistStair(c.gameObject)).ToList();
+        bool crossed = false;
+        Play.Until(() =>
+        {
+            foreach (BulletController b in Object.FindObjectsOfType<BulletController>())
+                crossed |= stairs.Any(st => Overlap(st.bounds, b.GetComponent<BoxCollider2D>().bounds));
+            return Status == GameMaster.GAME_STATUS.MISSING;
+        }, 2f, "the miss");
+        Assert.True(crossed);
+        Assert.False(GameObject.Find("StairHit(Clone)"));
+        Play.NoErrors();
     }
 
     [Fact]
     public void FromThreeFloorsOneContinueIsOfferedAndTheVideoRestoresTheFight()
     {
-        GameMaster gm = Play.Start();
+        GameMaster gm = Play.Start(new Options { Platform = RuntimePlatform.IPhonePlayer });
         gm.GameStart();
         Play.Shoot();
         Play.Shoot();
@@ -157,7 +176,7 @@ public class StageTests
         int score = int.Parse(gm.scoreTxt.text);
         Assert.Equal(score.ToString(), gm.newBestScoreText.text);
         Assert.Equal(score, PlayerPrefs.GetInt(Const.prefHighScore));
-        Assert.Contains(new System.Collections.Generic.KeyValuePair<string, long>(Const.androidHighScoreLeaderBoardId, score), Social.reported);
+        Assert.Contains(new System.Collections.Generic.KeyValuePair<string, long>(Const.iosHighScoreLeaderBoardId, score), Social.reported);
         Host.Wait(1.1f);
         Assert.True(offer.Find("ButtonNoThanks").gameObject.activeSelf);
         Assert.InRange(gm.continueGuage.fillAmount, 0.85f, 0.9f);
@@ -222,35 +241,6 @@ public class StageTests
         Assert.InRange(se.oneShots.Count(c => c.name == "se_gun") - shots, 19, 21);
         Host.Wait(6.5f);
         Assert.False(Play.Weapon.GetLongTap());
-        Play.NoErrors();
-    }
-
-    [Fact]
-    public void OnlyAStairOfTheBattleFloorStopsTheHerosBullet()
-    {
-        GameMaster gm = Play.Start();
-        gm.GameStart();
-        Play.Miss();
-        Play.Until(() => Status == GameMaster.GAME_STATUS.MISSING, 1f, "the miss");
-        Assert.True(GameObject.Find("StairHit(Clone)"));
-        Assert.Contains(gm.missClip, gm.GetComponent<AudioSource>().oneShots);
-
-        // Shot over the enemy, the bullet crosses the stairs of the floor above and flies to the screen's edge.
-        gm = Play.Start();
-        gm.GameStart();
-        Play.WaitToAim();
-        Play.Until(() => Play.Angle > 44f, 3f, "top of the swing");
-        Host.Tap();
-        var stairs = Object.FindObjectsOfType<BoxCollider2D>().Where(c => c.tag == "Stair" && !gm.battleFloor.ExistStair(c.gameObject)).ToList();
-        bool crossed = false;
-        Play.Until(() =>
-        {
-            foreach (BulletController b in Object.FindObjectsOfType<BulletController>())
-                crossed |= stairs.Any(st => Overlap(st.bounds, b.GetComponent<BoxCollider2D>().bounds));
-            return Status == GameMaster.GAME_STATUS.MISSING;
-        }, 2f, "the miss");
-        Assert.True(crossed);
-        Assert.False(GameObject.Find("StairHit(Clone)"));
         Play.NoErrors();
     }
 

@@ -1,17 +1,14 @@
 // Stand-in for the AppLovin Unity plug-in (global AppLovin class): a plain stand-in, not the real SDK.
-// It keeps the SDK key and whether the SDK was initialised; no ads are served.
+// It keeps whether the SDK was initialised; no ads are served.
 
 public static class AppLovin
 {
-    /// <summary>Read-out: the key given to SetSdkKey (null before).</summary>
-    public static string SdkKey { get; private set; }
-
     /// <summary>Read-out: true once InitializeSdk was called.</summary>
     public static bool Initialized { get; private set; }
 
+    /// <summary>No SDK is reached here, so the key is not kept.</summary>
     public static void SetSdkKey(string key)
     {
-        SdkKey = key;
     }
 
     public static void InitializeSdk()
@@ -21,7 +18,6 @@ public static class AppLovin
 
     internal static void ResetStandIn()
     {
-        SdkKey = null;
         Initialized = false;
     }
 }

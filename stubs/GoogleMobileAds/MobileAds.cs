@@ -65,14 +65,10 @@ namespace GoogleMobileAds.Api
 
     public sealed class AdSize
     {
-        public static readonly AdSize Banner = new AdSize("Banner");
-        public static readonly AdSize SmartBanner = new AdSize("SmartBanner");
+        public static readonly AdSize Banner = new AdSize();
+        public static readonly AdSize SmartBanner = new AdSize();
 
-        readonly string sizeName;
-
-        AdSize(string sizeName) { this.sizeName = sizeName; }
-
-        public override string ToString() { return sizeName; }
+        AdSize() { }
     }
 
     public enum AdPosition

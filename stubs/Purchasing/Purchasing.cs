@@ -38,9 +38,7 @@ namespace UnityEngine.Purchasing
 
     public enum FakeStoreUIMode
     {
-        Default,
         StandardUser,
-        DeveloperUser,
     }
 
     public class StandardPurchasingModule
@@ -75,20 +73,16 @@ namespace UnityEngine.Purchasing
 
     public enum ProductType
     {
-        Consumable,
         NonConsumable,
-        Subscription,
     }
 
     public class ProductDefinition
     {
         public string id { get; private set; }
-        public ProductType type { get; private set; }
 
-        internal ProductDefinition(string id, ProductType type)
+        internal ProductDefinition(string id)
         {
             this.id = id;
-            this.type = type;
         }
     }
 
@@ -100,10 +94,9 @@ namespace UnityEngine.Purchasing
 
         public static ConfigurationBuilder Instance(StandardPurchasingModule module) { return new ConfigurationBuilder(); }
 
-        /// <summary>Adds a product once; adding the same id again changes nothing.</summary>
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {
-            if (!products.Any(p => p.id == id)) products.Add(new ProductDefinition(id, type));
+            products.Add(new ProductDefinition(id));
             return this;
         }
     }
@@ -153,22 +146,15 @@ namespace UnityEngine.Purchasing
     public enum PurchaseProcessingResult
     {
         Complete,
-        Pending,
     }
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable,
-        ProductUnavailable,
         PaymentDeclined,
-        UserCancelled,
-        Unknown,
     }
 
+    /// <summary>Only declared: the store here never fails to initialise.</summary>
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable,
-        NoProductsAvailable,
-        AppNotKnown,
     }
 }

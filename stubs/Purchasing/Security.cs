@@ -16,25 +16,14 @@ namespace UnityEngine.Purchasing.Security
 
     public class CrossPlatformValidator
     {
-        readonly byte[] googlePublicKey;
-        readonly byte[] appleRootCert;
-        readonly string bundleId;
-
         public CrossPlatformValidator(byte[] googlePublicKey, byte[] appleRootCert, string bundleId)
         {
-            this.googlePublicKey = googlePublicKey ?? new byte[0];
-            this.appleRootCert = appleRootCert ?? new byte[0];
-            this.bundleId = bundleId;
         }
 
-        /// <summary>Always throws: without key data no receipt signature can be checked.</summary>
+        /// <summary>Always throws: this stand-in holds no store key, so no receipt signature can be checked.</summary>
         public IPurchaseReceipt[] Validate(string receipt)
         {
-            if (googlePublicKey.Length == 0 && appleRootCert.Length == 0)
-            {
-                throw new IAPSecurityException("No store key to check the receipt with (bundle " + bundleId + ")");
-            }
-            throw new IAPSecurityException("This stand-in cannot check receipt signatures");
+            throw new IAPSecurityException("No store key to check the receipt with");
         }
     }
 

@@ -11,18 +11,14 @@ namespace UnityEngine.Purchasing
         class Store : IStoreController, IExtensionProvider, IAppleExtensions
         {
             readonly IStoreListener listener;
-            readonly List<Product> offered;
 
             public Store(IStoreListener listener, List<Product> offered)
             {
                 this.listener = listener;
-                this.offered = offered;
                 products = new ProductCollection(offered);
             }
 
             public ProductCollection products { get; private set; }
-
-            public bool Offers(Product product) { return product != null && offered.Contains(product); }
 
             /// <summary>
             /// The purchase dialog sends the app to the background; the user does not pay here, so when
@@ -30,14 +26,13 @@ namespace UnityEngine.Purchasing
             /// </summary>
             public void InitiatePurchase(Product product)
             {
-                Initiated.Add(product == null ? null : product.definition.id);
-                PurchaseFailureReason reason = Offers(product) ? PurchaseFailureReason.PaymentDeclined : PurchaseFailureReason.ProductUnavailable;
-                Engine.InBackground(() => listener.OnPurchaseFailed(product, reason));
+                Initiated.Add(product.definition.id);
+                Engine.InBackground(() => listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined));
             }
 
+            /// <summary>Nothing is left pending here: no purchase is ever paid.</summary>
             public void ConfirmPendingPurchase(Product product)
             {
-                if (product != null) Pending.Remove(product.definition.id);
             }
 
             public T GetExtension<T>() where T : IStoreExtension
@@ -52,21 +47,15 @@ namespace UnityEngine.Purchasing
                 Engine.Later(() => callback(true));
             }
 
+            /// <summary>Hands the game a purchase with a placeholder receipt, which no validator accepts.</summary>
             public void Purchased(Product product)
             {
-                string storeName = Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.OSXPlayer
-                    ? AppleAppStore.Name : GooglePlay.Name;
-                product.receipt = "{\"Store\":\"" + storeName + "\",\"TransactionID\":\"standin-" + (++transactions)
-                    + "\",\"ProductId\":\"" + product.definition.id + "\",\"Payload\":\"\"}";
-                if (listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Pending)
-                {
-                    Pending.Add(product.definition.id);
-                }
+                product.receipt = "standin-receipt";
+                listener.ProcessPurchase(new PurchaseEventArgs(product));
             }
         }
 
         static Store store;
-        static int transactions;
 
         /// <summary>Host hook: the localized price string the store gives every product (read when Initialize answers).</summary>
         public static string Price = string.Empty;
@@ -77,20 +66,12 @@ namespace UnityEngine.Purchasing
         /// <summary>Read-out: how many times the game asked the store to restore its purchases.</summary>
         public static int Restores;
 
-        /// <summary>Read-out: the product ids whose purchase the game left pending (ProcessPurchase answered Pending).</summary>
-        public static readonly List<string> Pending = new List<string>();
-
-        /// <summary>Answers on a later frame: OnInitialized with the added products, or OnInitializeFailed when none were added.</summary>
+        /// <summary>Answers OnInitialized with the added products on a later frame.</summary>
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             List<ProductDefinition> definitions = builder.products.ToList();
             Engine.Later(() =>
             {
-                if (definitions.Count == 0)
-                {
-                    listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
-                    return;
-                }
                 List<Product> offered = definitions.Select(d => new Product(d, new ProductMetadata(Price), true)).ToList();
                 store = new Store(listener, offered);
                 listener.OnInitialized(store, store);
@@ -111,11 +92,9 @@ namespace UnityEngine.Purchasing
         internal static void ResetStandIn()
         {
             store = null;
-            transactions = 0;
             Price = string.Empty;
             Restores = 0;
             Initiated.Clear();
-            Pending.Clear();
         }
     }
 }

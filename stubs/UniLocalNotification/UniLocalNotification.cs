@@ -7,12 +7,9 @@ public static class UniLocalNotification
     /// <summary>Read-out: the reminders scheduled and not cancelled, as (delay in seconds, message, title).</summary>
     public static readonly List<(int delaySeconds, string message, string title)> Scheduled = new List<(int delaySeconds, string message, string title)>();
 
-    /// <summary>Read-out: true once Initialize was called.</summary>
-    public static bool Initialized { get; private set; }
-
+    /// <summary>Nothing to set up: the reminders stay in this list.</summary>
     public static void Initialize()
     {
-        Initialized = true;
     }
 
     public static void Register(int delaySeconds, string message, string title)
@@ -28,6 +25,5 @@ public static class UniLocalNotification
     internal static void ResetStandIn()
     {
         Scheduled.Clear();
-        Initialized = false;
     }
 }

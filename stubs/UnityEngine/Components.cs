@@ -53,11 +53,11 @@ namespace UnityEngine
         public float endWidth = 1f;
     }
 
+    /// <summary>Nothing is drawn: playing and stopping change nothing.</summary>
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
     }
 
     /// <summary>Holds its parameters; triggers stay set until the host reads them.</summary>
@@ -68,7 +68,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
-        public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) && v is float f ? f : 0f; }
         public void SetTrigger(string name) { parameters[name] = "trigger"; }
 
         /// <summary>Host: the names of the bool parameters that are on.</summary>
@@ -103,7 +102,6 @@ namespace UnityEngine
         public bool loop;
         public float pitch = 1f;
         public float panStereo;
-        public float volume = 1f;
 
         public bool isPlaying { get; private set; }
 

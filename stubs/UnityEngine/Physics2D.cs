@@ -12,11 +12,10 @@ namespace UnityEngine
         public Vector2 velocity;
         public float angularVelocity;
         public float gravityScale = 1f;
-        public float mass = 1f;
         internal Vector2 force;
         internal Vector2 moved;
 
-        /// <summary>A force applied over the next physics step.</summary>
+        /// <summary>A force applied over the next physics step (to a body of the default mass, 1).</summary>
         public void AddForce(Vector2 f) { force += f; }
     }
 
@@ -72,7 +71,7 @@ namespace UnityEngine
         {
             foreach (Rigidbody2D rb in Engine.Live<Rigidbody2D>().ToList())
             {
-                rb.velocity += (gravity * rb.gravityScale + rb.force / rb.mass) * dt;
+                rb.velocity += (gravity * rb.gravityScale + rb.force) * dt;
                 rb.force = Vector2.zero;
                 rb.moved = rb.velocity * dt;
                 rb.transform.position = rb.transform.position + (Vector3)rb.moved;

@@ -11,7 +11,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float fixedDeltaTime = 0.02f;
         public static float timeScale = 1f;
-        public static float time { get { return (float)Engine.time; } }
     }
 
     public enum KeyCode

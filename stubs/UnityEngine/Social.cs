@@ -7,7 +7,6 @@ namespace UnityEngine
 {
     public interface ILocalUser
     {
-        bool authenticated { get; }
         void Authenticate(Action<bool> callback);
     }
 
@@ -15,15 +14,13 @@ namespace UnityEngine
     {
         class LocalUser : ILocalUser
         {
-            public bool authenticated { get; set; }
-
             public void Authenticate(Action<bool> callback)
             {
-                Engine.Later(() => { authenticated = true; callback(true); });
+                Engine.Later(() => callback(true));
             }
         }
 
-        static LocalUser user = new LocalUser();
+        static readonly LocalUser user = new LocalUser();
 
         /// <summary>Every reported score as (leaderboard id, score), oldest first.</summary>
         public static readonly List<KeyValuePair<string, long>> reported = new List<KeyValuePair<string, long>>();
@@ -38,7 +35,6 @@ namespace UnityEngine
 
         internal static void ResetStandIn()
         {
-            user = new LocalUser();
             reported.Clear();
         }
     }

@@ -1,12 +1,11 @@
 // Stand-in for the Unity engine's UI GridLayoutGroup: nothing is measured or drawn; it places its
-// active children in one row (the fixed row count of a sideways scrolled list), a cell and a spacing
-// apart, from the content's origin (its rect is not modelled).
+// active children in one row (the fixed row count of a sideways scrolled list), a cell apart, from
+// the content's origin (its rect is not modelled).
 namespace UnityEngine.UI
 {
     public class GridLayoutGroup : MonoBehaviour
     {
         public Vector2 cellSize = new Vector2(100, 100);
-        public Vector2 spacing;
 
         // The engine rebuilds a changed layout before the frame is drawn; here each Update, so the
         // children made after the group see their places when their own Update runs.
@@ -16,7 +15,7 @@ namespace UnityEngine.UI
             foreach (Transform child in transform)
             {
                 if (!child.gameObject.activeSelf) continue;
-                child.localPosition = new Vector3(i++ * (cellSize.x + spacing.x), 0, child.localPosition.z);
+                child.localPosition = new Vector3(i++ * cellSize.x, 0, child.localPosition.z);
             }
         }
     }
