@@ -77,7 +77,7 @@ namespace Example
                 item.rewardClip = new AudioClip("se_daily_reward");
                 item.rewardText = Label("RewardText", day.transform);
                 Transform get = Obj("GetReard", Obj("RewardImage", day.transform).transform).transform;
-                Obj("WeaponImage", get).AddComponent<Image>();
+                Picture("WeaponImage", get);
                 daily.items[i] = item;
             }
             daily.closeBtn = Label("ButtonClose", panel.transform, "Close").gameObject;

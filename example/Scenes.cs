@@ -34,7 +34,7 @@ namespace Example
             return go;
         }
 
-        internal static Image Gauge(string name, Transform parent) { return Obj(name, parent).AddComponent<Image>(); }
+        internal static Image Picture(string name, Transform parent) { return Obj(name, parent).AddComponent<Image>(); }
 
         internal static AudioSource Speaker(GameObject go, string clip = null)
         {
@@ -101,9 +101,9 @@ namespace Example
             Text titleStage = Label("StageText", title.transform);
             GameObject stagePanel = Panel("PanelStage", canvas);
             Text stageStage = Label("StageText", stagePanel.transform);
-            Image stageGauge = Gauge("StageGauge", stagePanel.transform);
+            Image stageGauge = Picture("StageGauge", stagePanel.transform);
             GameObject bossPanel = Panel("PanelBoss", canvas);
-            Image bossGauge = Gauge("BossGauge", bossPanel.transform);
+            Image bossGauge = Picture("BossGauge", bossPanel.transform);
             Text score = Label("ScoreText", canvas);
             GameObject critical = Panel("CriticalPanel", canvas, false);
             Text criticalPoint = Label("CriticalPoint", critical.transform);
@@ -121,7 +121,7 @@ namespace Example
             Text nowScore = Label("Score", normalPanel.transform);
             Text bestScore = Label("BestScore", normalPanel.transform);
             GameObject continuePanel = Panel("PanelContinue", gameOver.transform, false);
-            Image continueGauge = Gauge("ContinueGauge", continuePanel.transform);
+            Image continueGauge = Picture("ContinueGauge", continuePanel.transform);
             Label("ButtonContinue", continuePanel.transform, "Continue");
             Label("Text", Panel("ButtonNoThanks", continuePanel.transform, false).transform, "No thanks");
             Label("ButtonRetry", Panel("PanelRetry", gameOver.transform, false).transform, "Retry");

@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Anima2D;
 using static Example.Prefabs;
+using static Example.Scenes;
 
 namespace Example
 {
@@ -52,8 +53,6 @@ namespace Example
             idc.inventoryCount = Label("Count", detail.transform);
             idc.image = Picture("Image", detail.transform);
         }
-
-        static Image Picture(string name, Transform parent) { return Obj(name, parent).AddComponent<Image>(); }
 
         static GameObject UiButton(string name, Transform parent, string caption)
         {

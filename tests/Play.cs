@@ -56,11 +56,12 @@ public static class Play
 
     public static float Angle { get { return Weapon.transform.localEulerAngles.z; } }
 
+    static bool Aiming { get { return Gm.GetStatus() == GameMaster.GAME_STATUS.SHOOT_START && Gm.pc.status == PlayerController.PLAYER_STATUS.AIM; } }
+
     /// <summary>Until the hero aims and its target stands still on its floor.</summary>
     public static void WaitToAim()
     {
-        Until(() => Gm.GetStatus() == GameMaster.GAME_STATUS.SHOOT_START && Gm.pc.status == PlayerController.PLAYER_STATUS.AIM
-            && (Gm.ec.status == PlayerController.PLAYER_STATUS.NONE || Gm.ec.status == PlayerController.PLAYER_STATUS.BACKSTEP), 15f, "aiming");
+        Until(() => Aiming && (Gm.ec.status == PlayerController.PLAYER_STATUS.NONE || Gm.ec.status == PlayerController.PLAYER_STATUS.BACKSTEP), 15f, "aiming");
     }
 
     public static float AngleToTarget() { return Host.AimAngle(Weapon, Gm.ec); }
@@ -84,8 +85,7 @@ public static class Play
     /// <summary>Taps at the start of a swing, the weapon level with the hero's feet.</summary>
     public static void Miss()
     {
-        Until(() => Gm.GetStatus() == GameMaster.GAME_STATUS.SHOOT_START && Gm.pc.status == PlayerController.PLAYER_STATUS.AIM
-            && Angle < 2f, 15f, "a low weapon");
+        Until(() => Aiming && Angle < 2f, 15f, "a low weapon");
         Host.Tap();
     }
 

@@ -88,7 +88,7 @@ namespace UnityEngine
                     Collider2D a = live[i], b = live[j];
                     Rigidbody2D ra = bodies[a], rbb = bodies[b];
                     if ((ra == null && rbb == null) || ra == rbb) continue;
-                    if (!Touch(boxes[a], boxes[b], Moved(a) - Moved(b))) continue;
+                    if (!Touch(boxes[a], boxes[b], Moved(ra) - Moved(rbb))) continue;
                     var pair = Tuple.Create(a, b);
                     now.Add(pair);
                     bool trigger = a.isTrigger || b.isTrigger;
@@ -101,9 +101,8 @@ namespace UnityEngine
             contacts.UnionWith(now);
         }
 
-        static Vector2 Moved(Collider2D c)
+        static Vector2 Moved(Rigidbody2D rb)
         {
-            Rigidbody2D rb = c.GetComponent<Rigidbody2D>();
             return rb == null ? Vector2.zero : rb.moved;
         }
 
