@@ -92,9 +92,9 @@ public class EnemyController : PlayerController
     // 待避行動
     public void Escape(FloorController floor,float delay = 0f)
     {
-        // Without a delay no escape is started.
+        // Without a delay the escape starts on the next frame.
         escaping = false;
-        if (delay != 0f)
+        if (delay >= 0f)
         {
             StartCoroutine(DelayEscape(floor, delay));
         }

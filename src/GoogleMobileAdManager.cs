@@ -293,7 +293,10 @@ public class GoogleMobileAdManager : MonoBehaviour
 				adSize = AdSize.Banner;
 			}
 
-			// Each request builds a new BannerView and attaches its own load handlers.
+			// Each request replaces the previous BannerView with a new one and its own load handlers.
+			if (bannerView != null) {
+				bannerView.Destroy ();
+			}
 			bannerView = new BannerView (adUnitId, adSize, adPosition);
 			bannerView.OnAdFailedToLoad += BannerFailtoLoad;
 			bannerView.OnAdLoaded += BannerLoaded;
@@ -343,13 +346,12 @@ public class GoogleMobileAdManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// This handler is static because it touches only static state.
+	/// A shown interstitial cannot load again, so a new one is requested in its place.
 	/// </summary>
-	private static void HandleInterstitialClosed (object sender, EventArgs e)
+	private void HandleInterstitialClosed (object sender, EventArgs e)
 	{
 		isDisplayInterstitial = false;
-		interstitial.Destroy ();
-		interstitial.LoadAd (createAdRequest ());
+		RequestInterstitial ();
 		if (interstitialClosedEvent != null) {
 			interstitialClosedEvent ();
 		}

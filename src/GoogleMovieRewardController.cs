@@ -61,12 +61,12 @@ public class GoogleMovieRewardController : MonoBehaviour
 			FindObjectOfType<BgmController>().playMusic ();
 		}
 		
-		// The reward runs once and is then cleared, so a later close without watching grants
-		// nothing.
+		// The attempt ends with the close, watched or not. The reward runs once and is then cleared,
+		// so a later close without watching grants nothing.
+		isLoading = false;
 		if (isFinished) {
 			rewardExecute ();
 			isFinished = false;
-			isLoading = false;
 			rewardExecute = null;
 		}
 	}

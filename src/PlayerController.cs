@@ -494,6 +494,11 @@ public class PlayerController : MonoBehaviour {
         im = FindObjectOfType<ItemMaster>();
         // Weapon ids start at 101, and the prefab index is id - 100, e.g. 101 gives Weapon_1.
         Item item = im.GetItem(PlayerPrefs.GetInt("WeaponDesign", 101));
+        // Before Start the skin is not set yet; it is read from the same saved design.
+        if (skin == null)
+        {
+            skin = im.GetItem(PlayerPrefs.GetInt("RoboDesign", 1));
+        }
         int itemCount = im.inventory.GetItemCount(item);
         // In debug mode a weapon the player does not own counts as one copy.
         if(itemCount == 0 && DebugModeController.isDebugMode)

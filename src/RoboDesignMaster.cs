@@ -19,8 +19,8 @@ public class RoboDesignMaster : MonoBehaviour
             return;
         }
 
-        // The default here is 0 while RoboShop reads the same key with default 1.
-        SetRoboSprites(PlayerPrefs.GetInt("RoboDesign", 0));
+        // The same default as the shops: skin 1.
+        SetRoboSprites(PlayerPrefs.GetInt("RoboDesign", 1));
     }
 
     /*---------------------------------------------------------------------*/

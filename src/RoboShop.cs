@@ -15,6 +15,7 @@ public class RoboShop : ShopMaster
         {
             Destroy(sib.gameObject);
         }
+        itemButtonList.Clear();
 
         GameObject addItem;
 

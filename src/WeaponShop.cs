@@ -17,6 +17,7 @@ public class WeaponShop : ShopMaster {
         {
 			Destroy(ib.gameObject);
 		}
+		itemButtonList.Clear();
 
 		// Preview body uses the saved robo design, which defaults to id 1.
 		previewRobo.spriteMesh = im.GetItem(PlayerPrefs.GetInt("RoboDesign", 1)).bodyMesh;

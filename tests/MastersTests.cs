@@ -15,6 +15,7 @@ public class MastersTests
         Assert.Equal(1, inventory.GetItemCount(Play.Find<ItemMaster>().GetItem(1)));
         Assert.Equal(1, inventory.GetItemCount(Play.Find<ItemMaster>().GetItem(101)));
         Assert.Equal(3, gm.pc.GetWeaponAttack());
+        Assert.Equal("player_01", Play.Find<RoboDesignMaster>().GetRoboSprites().name);
 
         // A second copy adds one to the attack; a new start grants nothing again.
         inventory.IncreaseItem(Play.Find<ItemMaster>().GetItem(101), 1);

@@ -298,6 +298,11 @@ public class MenuTests
         Host.Pause(true);
         Host.Pause(false);
         Assert.Equal(2, MobileAds.ShownInterstitials);
+        // Each closed interstitial is replaced by a new one at once, not after the 30 s retry.
+        Host.Wait(0.2f);
+        Host.Pause(true);
+        Host.Pause(false);
+        Assert.Equal(3, MobileAds.ShownInterstitials);
         Play.NoErrors();
     }
 

@@ -41,6 +41,9 @@ public class ShopTests
     {
         Play.Start(null, (Const.prefCoinCount, 1500));
         WeaponShop shop = Open<WeaponShop>();
+        // A rebuilt list keeps only its new buttons: draws below mark the drawn one as owned.
+        Host.Press("Canvas/WeaponShop", "MakeList");
+        Host.Wait(0.05f);
         List<ShopItemButton> buttons = Buttons(shop);
         Assert.Equal(new[] { 101, 102, 103, 104, 105 }, buttons.Select(b => b.GetItem().id));
         Assert.Same(buttons[0], Selected(shop));
