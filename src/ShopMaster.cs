@@ -62,15 +62,15 @@ public class ShopMaster : MonoBehaviour {
 		Sprite backSprite = System.Array.Find(sprites, sprite => (sprite.name.Equals("background_" + Map.GetNowBackGround())));
 		backColor.sprite = System.Array.Find<Sprite>( sprites,sprite => (sprite.name.Equals("background_" + Map.GetNowBackGround())) );
 		gachaCanvas.transform.GetChild(0).GetComponent<Image>().sprite = backSprite;
-		rewardedCoinText.text = "+" + 35;
-		gachaCostText.text = "300";
+		rewardedCoinText.text = "+" + Const.reawardedCoin;
+		gachaCostText.text = Const.gachaCost.ToString();
 
 		inventory = im.inventory;
 		Initialize();
 		coinCount = cm.GetCoinCount();
 		coinCountText.text = coinCount.ToString();
 		// The draw button is enabled only at 300 or more coins, and only while getMax is unset.
-		if (coinCount < 300) EnabledGacha(false);
+		if (coinCount < Const.gachaCost) EnabledGacha(false);
 		else if (!getMax) EnabledGacha(true);
 
 		//プレゼントガチャ
@@ -100,7 +100,7 @@ public class ShopMaster : MonoBehaviour {
         {
 			coinCount = cm.GetCoinCount();
 			coinCountText.text = coinCount.ToString();
-			if (coinCount < 300) EnabledGacha(false);
+			if (coinCount < Const.gachaCost) EnabledGacha(false);
 			else if (!getMax) EnabledGacha(true);
 		}
 
@@ -220,7 +220,7 @@ public class ShopMaster : MonoBehaviour {
     }
 
 	/// <summary>
-	/// A present draw skips the charge. Otherwise, if UseCoin(300) fails, nothing is drawn.
+	/// A present draw skips the charge. Otherwise, if UseCoin(Const.gachaCost) fails, nothing is drawn.
 	/// </summary>
 	public void GachaItem()
     {
@@ -228,7 +228,7 @@ public class ShopMaster : MonoBehaviour {
         {
 			isPresentGacha = false;
 		}
-		else if (!cm.UseCoin(300)) return;
+		else if (!cm.UseCoin(Const.gachaCost)) return;
 
 		gachaCanvas.SetActive(true);
 
@@ -295,7 +295,7 @@ public class ShopMaster : MonoBehaviour {
 
 	private void GetRewardCoinExecute()
     {
-		cm.AddCoin(35);
+		cm.AddCoin(Const.reawardedCoin);
 	}
 
 	public void playButtonSe()
