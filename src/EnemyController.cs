@@ -46,7 +46,7 @@ public class EnemyController : PlayerController
     {
         gm = FindObjectOfType<GameMaster>();
         bc = FindObjectOfType<BgmController>();
-        var go = (GameObject)Instantiate(weaponObj);
+        var go = Instantiate(weaponObj);
         go.transform.SetParent(gunPos, false);
         weapon = go.GetComponent<WeaponController>();
         weapon.player = this;
@@ -402,9 +402,7 @@ public class EnemyController : PlayerController
     // ダメージを受けたら, 引数:ダメージ量 ダメージ原点
     public override bool Damage(int attack, Vector2 pos)
     {
-        int totalAttack = attack;
-
-        hp -= totalAttack;
+        hp -= attack;
         // Only the first killing hit reports a death; later hits on a dead enemy return false.
         if (hp <= 0)
         {

@@ -75,7 +75,7 @@ public class EnemyCreator : MonoBehaviour
             }
         }
 
-        enemyObject = (GameObject)Instantiate(eObjs[ranNumber]);
+        enemyObject = Instantiate(eObjs[ranNumber]);
         enemyObject.transform.SetParent(floor.stairParent);
         enemyObject.transform.localPosition = floor.enemysStartLocalPos;
 
@@ -127,7 +127,7 @@ public class EnemyCreator : MonoBehaviour
     public void CreateBossAtFloor(FloorController floor, PlayerController player, int bossHp, int bossNo)
     {
         // The boss prefab name uses a two-digit number, for example "Boss_03".
-        var go = (GameObject)Instantiate(Resources.Load<GameObject>("Boss/Boss_" + bossNo.ToString("00")));
+        var go = Instantiate(Resources.Load<GameObject>("Boss/Boss_" + bossNo.ToString("00")));
         go.transform.SetParent(floor.stairParent);
 
         Vector2 pos = floor.enemysLocalPos;

@@ -150,15 +150,13 @@ public class FloorController : MonoBehaviour {
         // Brightness falls linearly with distance: count = 10 gives 255 * (1 - 10/40) ≈ 191, and
         // count >= 40 gives black.
         int count = stairNo - nowStairNo + 10;
-        // Read only to declare the variable; it is overwritten before use.
-        Color color = stairSrs[0].color;
         float colorVal = 255f * (1f - count / colorPerStair);
 
         if (colorVal > 255f)
             colorVal = 255f;
         else if (colorVal < 0f)
             colorVal = 0f;
-        color = new Color(colorVal / 255f, colorVal / 255f, colorVal / 255f, 1f);
+        Color color = new Color(colorVal / 255f, colorVal / 255f, colorVal / 255f, 1f);
 
         foreach (SpriteRenderer sr in stairSrs)
             sr.color = color;

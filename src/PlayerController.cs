@@ -490,8 +490,7 @@ public class PlayerController : MonoBehaviour {
         {
             Destroy(weapon.gameObject);
         }
-        ItemMaster im;
-        im = FindObjectOfType<ItemMaster>();
+        ItemMaster im = FindObjectOfType<ItemMaster>();
         // Weapon ids start at 101, and the prefab index is id - 100, e.g. 101 gives Weapon_1.
         Item item = im.GetItem(PlayerPrefs.GetInt("WeaponDesign", 101));
         // Before Start the skin is not set yet; it is read from the same saved design.

@@ -40,7 +40,7 @@ public static class ProbabilityCalclator
         var newDict = new Dictionary<T, float>();
         foreach (var item in targetDict)
         {
-            newDict.Add(item.Key, (float)item.Value);
+            newDict.Add(item.Key, item.Value);
         }
 
         return DetermineFromDict(newDict);

@@ -27,7 +27,7 @@ public class RoboShop : ShopMaster
         //ロボットデザイン
         foreach (Item i in im.GetItemList(Item.ITEM_TYPE.ROBO_DESIGN, false))
         {
-            addItem = Instantiate(itemButton) as GameObject;
+            addItem = Instantiate(itemButton);
             addItem.transform.SetParent(useItemContents.transform, false);
 
             if (inventory.GetItemCount(i) == 0)

@@ -48,8 +48,7 @@ public class ShareManager : MonoBehaviour
 			gma.ShowBanner ();
 		}
 
-		string message = string.Empty;
-		message = "'Robo Gunner' is so cool !";
+		string message = "'Robo Gunner' is so cool !";
 		if (Application.systemLanguage == SystemLanguage.Japanese) {
 			message += "\n\n\n#RoboGunner\n";
 			} else {

@@ -36,8 +36,7 @@ public class ShopItemButton : MonoBehaviour
     {
         sc = GameObject.FindObjectOfType<SeController>();
         rct = GetComponent<RectTransform>();
-        var pos = (Vector2)Camera.main.GetComponent<Camera>().WorldToScreenPoint(Vector2.zero);
-        centerX = pos.x;
+        centerX = Camera.main.WorldToScreenPoint(Vector2.zero).x;
     }
 
     // Update is called once per frame
@@ -120,7 +119,7 @@ public class ShopItemButton : MonoBehaviour
 
     public void SetImage()
     {
-        imgs.sprite = item.sprite as Sprite;
+        imgs.sprite = item.sprite;
 
         if (starArea)
         {
@@ -131,7 +130,7 @@ public class ShopItemButton : MonoBehaviour
 
             for (int i = 0; i < item.rank; i++)
             {
-                GameObject star = Instantiate(starObj, starArea, false) as GameObject;
+                Instantiate(starObj, starArea, false);
             }
         }
     }

@@ -274,10 +274,9 @@ public class ShopMaster : MonoBehaviour {
 			{
 				Destroy(n.gameObject);
 			}
-			GameObject o;
 			// One star per point of rank.
 			for (int i = 0; i < itemResult.rank; i++){
-				o = Instantiate(gachaStarObj, gachaStarArea, false);
+				Instantiate(gachaStarObj, gachaStarArea, false);
 			}
 		}
 
