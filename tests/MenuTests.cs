@@ -1,5 +1,5 @@
-// Jobs 7, 8, 13, 14, 16-20 and 23: the reward slot, the daily reward, settings, share, analytics,
-// ads, pause/resume, the back key, debug mode and sounds in the started game; then their rules.
+// The reward slot, the daily reward, settings, share, analytics, ads, pause/resume, the back key,
+// debug mode and sounds in the started game; then their rules.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Job 22: the game's rules as public calls (inventory, probabilities, the stage table).
+// The game's rules as public calls (inventory, probabilities, the stage table).
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

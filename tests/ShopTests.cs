@@ -1,6 +1,6 @@
-// Jobs 9-12 and 21: the weapon and robot shops, purchases, coins and the item detail in the started
-// game; then the rules they rest on (draw weights, the robot draw's switch-off, refused and present
-// draws, the store's fallback price and the purchase flag).
+// The weapon and robot shops, purchases, coins and the item detail in the started game; then the
+// rules they rest on (draw weights, the robot draw's switch-off, refused and present draws, the
+// store's fallback price and the purchase flag).
 using System.Collections.Generic;
 using System.Linq;
 using Example;

@@ -1,5 +1,5 @@
-// Jobs 1-5 and 24: start, a stage played to its boss and clear, a miss to the game over, continue,
-// and the camera; then the rules they rest on.
+// The start, a stage played to its boss and clear, a miss to the game over, continue and the
+// camera; then the rules they rest on.
 using System.Linq;
 using Example;
 using GoogleMobileAds.Api;
