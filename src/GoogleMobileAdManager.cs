@@ -294,9 +294,7 @@ public class GoogleMobileAdManager : MonoBehaviour
 			}
 
 			// Each request replaces the previous BannerView with a new one and its own load handlers.
-			if (bannerView != null) {
-				bannerView.Destroy ();
-			}
+			DestroyBanner ();
 			bannerView = new BannerView (adUnitId, adSize, adPosition);
 			bannerView.OnAdFailedToLoad += BannerFailtoLoad;
 			bannerView.OnAdLoaded += BannerLoaded;
